@@ -1,0 +1,13 @@
+/*
+ * Declares a component whose only state is a private VideoPlayer field.
+ */
+using UnityEngine.Networking;
+using UnityEngine.Video;
+using UnityEngine;
+using TMPro;
+using UnityEngine.UI;
+
+public class BugoLoader : MonoBehaviour
+{
+    private VideoPlayer _mPlayer;
+}

@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+[CreateAssetMenu(fileName = "For Prefabs", menuName = "ForPrefabs")]
+public class ForPrefabs : ScriptableObject
+{
+    public List<GameObject> prefabs;
+
+
+}

@@ -1,0 +1,82 @@
+/*
+ * Numbers the game's items, gives three Sex values and lists seven language codes. GameElements
+ * has no gaps: foods run from Banana (0) to Carrot (41), then objects and shapes run from BOAT
+ * (42) to TRAPEZE (56).
+ */
+namespace FunnyFoods {
+	public enum GameElements {
+		Banana = 0,
+		Apple = 1,
+		Melon = 2,
+		Corn = 3,
+		Cheese = 4,
+		Lemon = 5,
+		Pear = 6,
+		Grapes = 7,
+		Eggplante = 8,
+		Cabbage = 9,
+		Blackberry = 10,
+		Fig = 11,
+		Watermelon = 12,
+		Cucumber = 13,
+		Broccoli = 14,
+		Peas = 15,
+		Mafin = 16,
+		Coconut = 17,
+		Cookie = 18,
+		Ice_cream = 19,
+		Chocolate = 20,
+		Potato = 21,
+		Plum = 22,
+		Jelly = 23,
+		Blueberry = 24,
+		Lollipop = 25,
+		Strawberry = 26,
+		Tomato = 27,
+		Radish = 28,
+		Bell_pepper = 29,
+		Chili_pepper = 30,
+		Pomegranate = 31,
+		Pumpkin = 32,
+		Onion = 33,
+		Persimmon = 34,
+		Yogurt = 35,
+		Mushroom = 36,
+		Egg = 37,
+		Garlic = 38,
+		Zephyr = 39,
+		Orange = 40,
+		Carrot = 41,
+		BOAT = 42,
+		TRUCK = 43,
+		PAN = 44,
+		STAR = 45,
+		RECTANGLE = 46,
+		DIAMOND = 47,
+		SQUARE = 48,
+		OVAL = 49,
+		CIRCLE = 50,
+		TRIANGLE = 51,
+		SEMICIRCLE = 52,
+		HEART = 53,
+		HEXAGON = 54,
+		PENTAGON = 55,
+		TRAPEZE = 56,
+	}
+
+	public enum Sex {
+		HE = 0,
+		SHE = 1,
+		IT = 2,
+	}
+
+	public enum SpecificLanguages {
+		ru = 0,
+		de = 1,
+		fr = 2,
+		es = 3,
+		pt = 4,
+		it = 5,
+		uk = 6,
+	}
+}

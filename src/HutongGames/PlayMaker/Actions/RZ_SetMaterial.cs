@@ -1,0 +1,28 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace HutongGames.PlayMaker.Actions
+{
+	public class RZ_SetMaterial : FsmStateAction
+	{
+		public FsmGameObject GameObject;
+		public FsmMaterial[] materials;
+		public FsmString Name;
+
+		Material tempMat;
+
+        public override void OnEnter()
+        {
+            for (int i = 0; i < materials.Length; i++)
+            {
+                if (materials[i].Value.name == Name.Value)
+                {
+                    tempMat = materials[i].Value;
+                }
+            }
+            GameObject.Value.GetComponent<Renderer>().material = tempMat;
+
+            Finish();
+        }
+    }
+}

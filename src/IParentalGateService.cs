@@ -1,0 +1,17 @@
+/*
+ * Contract for a parental-gate view. Every CreateUIView overload takes a success callback; some
+ * also take a reject callback, a position and a scale, and CreateUIView2 takes an optional parent.
+ * Both creating and closing return a bool.
+ */
+using System;
+using UnityEngine;
+
+public interface IParentalGateService {
+	bool CreateUIView( Action<MonoBehaviour> parentalGateSuccess );
+	bool CreateUIView( Action<MonoBehaviour> parentalGateSuccess, Vector3 positionUIView );
+	bool CreateUIView( Action<MonoBehaviour> parentalGateSuccess, Vector3 positionUIView, Vector3 localScaleUIView );
+	bool CreateUIView( Action<MonoBehaviour> parentalGateSuccess, Action<MonoBehaviour> parentalGateReject );
+	bool CreateUIView( Action<MonoBehaviour> parentalGateSuccess, Action<MonoBehaviour> parentalGateReject, Vector3 positionUIView, Vector3 localScaleUIView );
+	bool CreateUIView2( Action<MonoBehaviour> parentalGateSuccess, GameObject parentUIView = null, Action<MonoBehaviour> parentalGateReject = null );
+	bool CloseUIView();
+}

@@ -1,0 +1,9 @@
+/*
+ * Distinguishes non-consumable purchases from subscriptions.
+ */
+namespace MTK.Services.IAP {
+	public enum IAPProductType {
+		NonConsumable = 0,
+		Subscription = 1,
+	}
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+[DisallowMultipleComponent, RequireComponent(typeof(Material))]
+public class ParentalGateBackScreen : MonoBehaviour
+{
+    private void Awake()
+    {
+        var renderer = GetComponent<Renderer>();
+        if (renderer != null && renderer.material.HasProperty("_Color"))
+        {
+            renderer.material.color = AppSettings.instance.effect.parentalGateBackScreen.color;
+        }
+    }
+}

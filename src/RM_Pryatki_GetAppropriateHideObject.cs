@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class RM_Pryatki_GetAppropriateHideObject : MonoBehaviour {
+	public GameObject appropriateHideObject;
+}

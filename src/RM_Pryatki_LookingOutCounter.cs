@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class RM_Pryatki_LookingOutCounter : MonoBehaviour {
+	public int counterOfLookingObjects;
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class RZ_HandKiller : MonoBehaviour 
+{
+	private void Start () 
+	{
+		Destroy(this);
+	}
+
+	void OnDestroy()
+	{
+		transform.gameObject.SetActive(false);
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class checkPlatformNewApp : MonoBehaviour
+{
+    void Start()
+    {
+        gameObject.SetActive(true);
+    }
+}
