@@ -36,8 +36,6 @@ public enum IAPAction {
 	PurchasePick = 6,
 }
 
-public delegate void LanguageChangedEventHandler( LanguageChangedEventArgs args );
-
 /// <summary>
 /// Apart from AspectOthers, values rise as the ratio widens, from 5:4 (1.25) to 16:9 (about 1.78),
 /// so numeric comparisons follow width.

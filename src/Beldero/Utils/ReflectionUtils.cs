@@ -18,7 +18,7 @@ namespace Beldero.Utils
 			Type type = obj.GetType();
 			BindingFlags flags = BindingFlags.Public | BindingFlags.Instance;
 			flags |= BindingFlags.Static;
-			if(public_only) {
+			if(!public_only) {
 				flags |= BindingFlags.NonPublic;
 			}
 			if(!case_sensitive) {

@@ -2,12 +2,6 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 
-public enum Register
-{
-	Uppercase,
-	Lowercase
-}
-
 namespace HutongGames.PlayMaker.Actions
 {
     public class RZ_StringRegister : FsmStateAction

@@ -1,0 +1,51 @@
+// Stand-in for the Bugo sign-in SDK (namespace BugoSDK): BugoGlobal is the SDK's scene object (it registers itself
+// in Awake); BugoHelper's account is never premium, so Auth and the debug calls log the request and answer
+// "not premium" through AuthEvent at once.
+using System;
+using UnityEngine;
+
+namespace BugoSDK
+{
+	public class BugoGlobal : MonoBehaviour
+	{
+		public static BugoGlobal _bugoGlobal;
+
+		void Awake()
+		{
+			if (_bugoGlobal == null)
+				_bugoGlobal = this;
+		}
+
+		internal static void StandInReset() => _bugoGlobal = null;
+	}
+
+	public static class BugoHelper
+	{
+		public static bool _DebugAuthReturn;
+		public static event Action<bool> AuthEvent;
+
+		public static bool IsPremiumAccount => false;
+
+		public static void Auth() => Answer("Bugo Auth -> not premium");
+
+		public static void DebugAuthReturnSet(bool authReturn)
+		{
+			_DebugAuthReturn = authReturn;
+			Debug.Log("Bugo DebugAuthReturnSet " + authReturn);
+		}
+
+		public static void DebugAuthChange(bool authValue) => Answer("Bugo DebugAuthChange " + authValue + " -> not premium");
+
+		static void Answer(string log)
+		{
+			Debug.Log(log);
+			AuthEvent?.Invoke(IsPremiumAccount);
+		}
+
+		internal static void StandInReset()
+		{
+			_DebugAuthReturn = false;
+			AuthEvent = null;
+		}
+	}
+}

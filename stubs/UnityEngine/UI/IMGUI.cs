@@ -1,0 +1,113 @@
+// Stand-in for Unity's immediate-mode GUI (GUI, GUILayout, GUIStyle, GUISkin, GUIContent, GUIUtility, TextEditor, RectOffset, TextAnchor):
+// it lays out and draws nothing and reports no clicks; windows call their function once per call; state (colours, matrix, skin) is kept.
+using System;
+
+namespace UnityEngine {
+	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+
+	public class RectOffset {
+		public int left, right, top, bottom;
+		public RectOffset() {}
+		public RectOffset(int left, int right, int top, int bottom) { this.left = left; this.right = right; this.top = top; this.bottom = bottom; }
+	}
+
+	public class GUIContent {
+		public string text;
+		public GUIContent() {}
+		public GUIContent(string text) { this.text = text; }
+	}
+
+	public class GUIStyle {
+		public TextAnchor alignment;
+		public RectOffset margin = new RectOffset();
+		public bool wordWrap;
+		public GUIStyle() {}
+		public GUIStyle(GUIStyle other) {
+			alignment = other.alignment; wordWrap = other.wordWrap;
+			margin = new RectOffset(other.margin.left, other.margin.right, other.margin.top, other.margin.bottom);
+		}
+	}
+
+	public sealed class GUISkin : ScriptableObject {
+		public GUIStyle label = new GUIStyle();
+		public GUIStyle button = new GUIStyle { alignment = TextAnchor.MiddleCenter };
+		public GUIStyle window = new GUIStyle { alignment = TextAnchor.UpperCenter };
+	}
+
+	public sealed class GUILayoutOption {
+		internal readonly string StandInKind;
+		internal readonly object StandInValue;
+		internal GUILayoutOption(string kind, object value) { StandInKind = kind; StandInValue = value; }
+	}
+
+	public class GUI {
+		public delegate void WindowFunction(int id);
+
+		static GUISkin s_Skin;
+		public static GUISkin skin {
+			get { if (!s_Skin) s_Skin = ScriptableObject.CreateInstance<GUISkin>(); return s_Skin; }
+			set => s_Skin = value;
+		}
+		public static Color color = Color.white, contentColor = Color.white, backgroundColor = Color.white;
+		public static Matrix4x4 matrix = Matrix4x4.identity;
+		public static int depth;
+		public static bool enabled = true;
+
+		public static Rect Window(int id, Rect clientRect, WindowFunction func, string text) { func(id); return clientRect; }
+		public static void DragWindow() {}
+
+		internal static void StandInReset() {
+			s_Skin = null;
+			color = contentColor = backgroundColor = Color.white;
+			matrix = Matrix4x4.identity;
+			depth = 0;
+			enabled = true;
+		}
+	}
+
+	public class GUILayout {
+		public static Rect Window(int id, Rect screenRect, GUI.WindowFunction func, string text, params GUILayoutOption[] options) => GUI.Window(id, screenRect, func, text);
+		public static void BeginHorizontal(params GUILayoutOption[] options) {}
+		public static void EndHorizontal() {}
+		public static void BeginVertical(params GUILayoutOption[] options) {}
+		public static void EndVertical() {}
+		public static Vector2 BeginScrollView(Vector2 scrollPosition, params GUILayoutOption[] options) => scrollPosition;
+		public static void EndScrollView() {}
+		public static void FlexibleSpace() {}
+		public static void Label(string text, params GUILayoutOption[] options) {}
+		public static bool Button(string text, params GUILayoutOption[] options) => false;
+		public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options) => false;
+		public static bool Toggle(bool value, string text, params GUILayoutOption[] options) => value;
+		public static bool Toggle(bool value, string text, GUIStyle style, params GUILayoutOption[] options) => value;
+		public static float HorizontalSlider(float value, float leftValue, float rightValue, params GUILayoutOption[] options) => value;
+		public static GUILayoutOption ExpandWidth(bool expand) => new GUILayoutOption("ExpandWidth", expand);
+		public static GUILayoutOption ExpandHeight(bool expand) => new GUILayoutOption("ExpandHeight", expand);
+	}
+
+	public class GUIUtility {
+		public static string systemCopyBuffer {
+			get => StandIn.Device.Clipboard ?? "";
+			set => StandIn.Device.Clipboard = value;
+		}
+	}
+
+	// Copy and Paste go through the clipboard (GUIUtility.systemCopyBuffer).
+	public class TextEditor {
+		public string text = "";
+		public int cursorIndex, selectIndex;
+
+		int SelStart => Math.Min(Math.Min(cursorIndex, selectIndex), text.Length);
+		int SelLength => Math.Min(Math.Max(cursorIndex, selectIndex), text.Length) - SelStart;
+
+		public void SelectAll() { selectIndex = 0; cursorIndex = text.Length; }
+		public void Copy() { if (SelLength > 0) GUIUtility.systemCopyBuffer = text.Substring(SelStart, SelLength); }
+		public bool Paste() {
+			string clip = GUIUtility.systemCopyBuffer;
+			if (string.IsNullOrEmpty(clip)) return false;
+			int start = SelStart;
+			text = text.Remove(start, SelLength).Insert(start, clip);
+			cursorIndex = selectIndex = start + clip.Length;
+			return true;
+		}
+	}
+}
