@@ -1,7 +1,6 @@
 /*
  * Declares a component whose only state is a private VideoPlayer field.
  */
-using UnityEngine.Networking;
 using UnityEngine.Video;
 using UnityEngine;
 using TMPro;

@@ -3,9 +3,7 @@
  */
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UMA;
 using UnityEngine.UI;
-using UnityEngine.UI.Extensions;
 
     public class RM_SendIAPOpenMessage : MonoBehaviour
     {

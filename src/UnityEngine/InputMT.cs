@@ -6,7 +6,6 @@ using Random = UnityEngine.Random;
 
 using Beldero.Utils;
 
-using ArabicSupport;
 
 namespace UnityEngine
 {

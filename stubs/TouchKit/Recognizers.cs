@@ -20,7 +20,6 @@ public struct TKGestureState
 	public static implicit operator TKGestureState(Enum value) => new TKGestureState(Convert.ToInt32(value));
 	public static bool operator ==(TKGestureState a, TKGestureState b) => a.value == b.value;
 	public static bool operator !=(TKGestureState a, TKGestureState b) => a.value != b.value;
-	public override string ToString() => value.ToString();
 }
 
 public abstract class TKAbstractGestureRecognizer

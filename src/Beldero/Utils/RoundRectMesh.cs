@@ -7,7 +7,6 @@
  * which also destroys it.
  */
 using UnityEngine;
-using Beldero.Graphics;
 
 namespace Beldero.Utils {
 	// rounded-rectangle renderer component

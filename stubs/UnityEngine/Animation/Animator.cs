@@ -53,7 +53,8 @@ namespace UnityEngine {
 				Debug.LogWarning("Animator.GotoState: State could not be found");
 				return;
 			}
-			Enter(s, float.IsNegativeInfinity(normalizedTime) ? (s == current ? time / Length(s) : 0) : normalizedTime);
+			if (!float.IsNegativeInfinity(normalizedTime)) Enter(s, normalizedTime);
+			else if (s != current) Enter(s, 0);
 		}
 
 		public void Update(float deltaTime) => Run(deltaTime);

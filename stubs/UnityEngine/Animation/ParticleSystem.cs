@@ -12,7 +12,7 @@ namespace UnityEngine {
 		public EmissionModule emission => new EmissionModule(this);
 
 		public bool IsAlive(bool withChildren) {
-			Sync();
+			Sync(0);
 			if (playing && Emitting() || Time.time - lastEmit < startLifetime) return true;
 			if (withChildren) foreach (var p in GetComponentsInChildren<ParticleSystem>()) if (p != this && p.IsAlive(false)) return true;
 			return false;
@@ -20,15 +20,16 @@ namespace UnityEngine {
 
 		bool Emitting() => emissionEnabled && (looping || Time.time - start < duration);
 
-		// Components get no OnEnable, so a gap in the frames it was seen active means it was (re)activated.
-		void Sync() {
+		// Components get no OnEnable, so a frame whose tick did not see it active means it was (re)activated; after
+		// the ticks a query knows this frame's tick, in the tick itself only the last frame's.
+		void Sync(int ticked) {
 			if (!gameObject.activeInHierarchy) {
 				playing = false;
 				lastEmit = float.NegativeInfinity;
 				seen = -2;
 				return;
 			}
-			if (seen < Time.frameCount - 1 && playOnAwake) {
+			if (seen < Time.frameCount - ticked && playOnAwake) {
 				playing = true;
 				start = Time.time;
 				lastEmit = float.NegativeInfinity;
@@ -37,14 +38,14 @@ namespace UnityEngine {
 			if (playing && Emitting()) lastEmit = Time.time;
 		}
 
-		internal override void StandInTick() => Sync();
+		internal override void StandInTick() => Sync(1);
 
 		public struct EmissionModule {
 			readonly ParticleSystem system;
 			internal EmissionModule(ParticleSystem system) { this.system = system; }
 			public bool enabled {
 				get => system.emissionEnabled;
-				set { system.Sync(); system.emissionEnabled = value; }
+				set { system.Sync(0); system.emissionEnabled = value; }
 			}
 		}
 	}

@@ -64,7 +64,7 @@ namespace UnityEngine
 		{
 			foreach (RequireComponent r in componentType.GetCustomAttributes(typeof(RequireComponent), true))
 				foreach (var t in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
-					if (t != null && !t.IsAbstract && GetComponent(t) == null) AddComponent(t);
+					if (t != null && !t.IsAbstract && typeof(Component).IsAssignableFrom(t) && GetComponent(t) == null) AddComponent(t);
 			return AddComponentRaw(componentType);
 		}
 

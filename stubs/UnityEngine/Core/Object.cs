@@ -51,6 +51,7 @@ namespace UnityEngine
 
 		public static void Destroy(Object obj) => Destroy(obj, 0f);
 		public static void Destroy(Object obj, float t) { if (Alive(obj)) StandInLoop.QueueDestroy(obj, t); }
+		public static void DestroyObject(Object obj) => Destroy(obj, 0f);
 		public static void DestroyImmediate(Object obj) => StandInLoop.DestroyNow(obj);
 
 		public static void DontDestroyOnLoad(Object target)

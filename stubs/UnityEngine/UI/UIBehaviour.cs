@@ -1,6 +1,4 @@
 // Stand-in for UnityEngine.EventSystems: UIBehaviour (base of the UI components), pointer click handling types.
-using UnityEngine;
-
 namespace UnityEngine.EventSystems {
 	public abstract class UIBehaviour : MonoBehaviour {
 		protected virtual void Awake() {}

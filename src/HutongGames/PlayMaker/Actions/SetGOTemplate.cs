@@ -1,6 +1,5 @@
 using UnityEngine;
 using HutongGames.PlayMaker;
-using HutongGames.Extensions;
 
 
 namespace HutongGames.PlayMaker.Actions

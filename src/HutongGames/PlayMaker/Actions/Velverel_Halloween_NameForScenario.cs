@@ -1,5 +1,4 @@
 using UnityEngine;
-using ArabicSupport;
 
 
 namespace HutongGames.PlayMaker.Actions
