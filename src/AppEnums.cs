@@ -25,6 +25,7 @@ public enum FVTAction {
 [ Serializable ]
 public enum IAPAction {
 	None = 0,
+	Nothing = 0,
 	Close = 1,
 	Restore = 2,
 	Purchase = 3,
@@ -109,6 +110,7 @@ public enum MageAppType {
 [ Serializable ]
 public enum MageAppUILang {
 	none = 0,
+	UNI = 0,
 	en = 1,
 	ru = 2,
 	ja = 3,
@@ -159,6 +161,7 @@ public enum MageAppUIViewEvent {
 [ Serializable ]
 [ Flags ]
 public enum MageAppUIViewMode {
+	NormalView = 0, None = 0, none = 0, eMageAppUIViewModeMain = 0,
 	InfoView = 1,
 	HelpView = 2,
 	SettingsView = 4,

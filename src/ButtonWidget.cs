@@ -314,7 +314,7 @@ public class ButtonWidget : BaseBehavior
         Vector3 calScale = Vector3.Scale(_initialScale, widgetSettings.touchEffect.extraScale);
         float curLerpTime = (Time.time - _startTime) / widgetSettings.touchEffect.duration;
 
-        _isReaction = widgetSettings.touchEffect.WobbleReaction(curLerpTime,out calScale);
+        _isReaction = widgetSettings.touchEffect.WobbleReaction(curLerpTime,ref calScale);
         if (_isReaction)
         {
             if (widgetSettings.widget)

@@ -132,6 +132,7 @@ public class CloseUIView : ButtonWidget
 			this.widgetSettings.canExecute = true;
 			AppState.instance.lockWidgets = lockState;
 			this.OnAction ();
+			MgScreenFaderController.Run (Mage.Effects.MageAppFadingMode.In, this.fadingInTime);
 
 			Messenger.Broadcast<MageAppUIViewMode> ("MageAppUIViewEvent.AfterCloseUIView", mode);
 		}));

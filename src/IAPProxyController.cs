@@ -32,15 +32,27 @@ public class IAPProxyController : GlobalSingletonBehaviour<IAPProxyController>
 
 	public bool IsInitialized
 	{
-		get { return false; }
+		get { return StandIn.Billing.Store.IsInitialized; }
 	}
 
 	public void Initialize(List<IAPProduct> products, string store_name = null)
 	{
+		List<string> bundles = new List<string>();
+		products.ForEach(p => bundles.AddRange(p.GetAllBundles()));
+		StandIn.Billing.Store.Initialize(bundles, null);
 	}
 
 	public void RestoreProducts()
 	{
+		StandIn.Billing.Store.Restore(OnRestored);
+	}
+
+	private void OnRestored(IEnumerable<string> bought)
+	{
+		foreach (string bundle in bought)
+		{
+			_InAppProducts.SetBundleAsBought(bundle);
+		}
 		if (Messenger.eventTable.ContainsKey("mg_iapActionComplete"))
 		{
 			Messenger.Broadcast<IAPAction, string, bool, string>("mg_iapActionComplete", IAPAction.Restore, string.Empty, true, "forceFlag");
@@ -49,6 +61,20 @@ public class IAPProxyController : GlobalSingletonBehaviour<IAPProxyController>
 
 	public void DoPurchase(string productName)
 	{
+		if (__purchaseInProcess)
+		{
+			return;
+		}
+		__purchaseInProcess = true;
+		StandIn.Billing.Store.Purchase(_InAppProducts.GetInAppProductID(productName), (bundle, didSucceed, error) =>
+		{
+			__purchaseInProcess = false;
+			if (didSucceed)
+			{
+				_InAppProducts.SetBundleAsBought(bundle);
+			}
+			Messenger.Broadcast<IAPAction, string, bool, string>("mg_iapActionComplete", IAPAction.Purchase, productName, didSucceed, error);
+		});
 	}
 
 	private void OnRequestProductData()

@@ -49,8 +49,7 @@ namespace Beldero.Anim
 		{
 			if(_cached_activeIndex != (int)activeTextureIndex)
 			{
-				_cached_activeIndex		= (int)activeTextureIndex;
-				ReplaceTexture(_cached_activeIndex);
+				ReplaceTexture((int)activeTextureIndex);
 			}
 		}
 

@@ -59,7 +59,7 @@ namespace Beldero.Utils
 
 			float speed_ratio = 1;
 			if (align_sound)
-				speed_ratio = speed_is_time ? anim_speed : anim.length / anim_speed;
+				speed_ratio = speed_is_time ? 1 / anim_speed : anim.length / anim_speed;
 			sound = Audio.PlaySound (anim_name, sound_volume, speed_ratio, align_sound, wrap_mode == WrapMode.Loop);
 
 			return anim;

@@ -45,12 +45,12 @@ namespace Beldero.Utils {
         }
         static PropertyInfo systemCopyBufferProperty;
         /// <summary>
-        /// Looks up a static non-public property. The result is cached in a static field and filled
+        /// Looks up a static property, public or not. The result is cached in a static field and filled
         /// on the first call that needs it.
         /// </summary>
         static void InitCopyBufferProperty() {
             BindingFlags BindingFlags
-                = BindingFlags.Static | BindingFlags.NonPublic;
+                = BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public;
             systemCopyBufferProperty =
                 typeof(GUIUtility).GetProperty(
                     "systemCopyBuffer",

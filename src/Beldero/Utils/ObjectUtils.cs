@@ -66,7 +66,7 @@ namespace Beldero.Utils
 		{
 			if(!other) 
 			{ 
-				return tfm.localToWorldMatrix; 
+				return tfm.worldToLocalMatrix; 
 			}
 			else 
 			{
@@ -640,7 +640,7 @@ namespace Beldero.Utils
 			if(mesh_collider)
 			{
 				RaycastHit hit;
-				if(!mesh_collider.Raycast(ray_local, out hit, distance))
+				if(!mesh_collider.Raycast(ray_world, out hit, distance))
 				{
 					return false;
 				}

@@ -64,6 +64,7 @@ namespace Beldero.Utils
 				T obj = list.Last.Value;
 				gate.Destroy(obj);
 				list.RemoveLast();
+				if(active_map != null) active_map.Remove(obj);
 			}
 		}
 		public override int count

@@ -112,8 +112,8 @@ public class RoundRect {
 
 		Texture curr_texture = has(Overrides.texture) ? texture : src.GetTexture(id_MainTex);
 		Vector2
-			curr_texturePosition = has(Overrides.texture) ? texturePosition : src.GetTextureOffset(id_MainTex),
-			curr_textureSize = has(Overrides.texture) ? textureSize : src.GetTextureScale(id_MainTex);
+			curr_texturePosition = has(Overrides.texturePosition) ? texturePosition : src.GetTextureOffset(id_MainTex),
+			curr_textureSize = has(Overrides.textureSize) ? textureSize : src.GetTextureScale(id_MainTex);
 
 		bool
 			curr_gradientLinear = has(Overrides.gradientType) ? gradientType == GradientType.Linear : src.IsKeywordEnabled("_GRADIENT_LINEAR"),

@@ -191,7 +191,7 @@ namespace Beldero.Utils {
 				return;
 			if ( !mat )
 				UpdateMat();
-			var br = mat.GetFloat( "_BorderRadius" );
+			var br = Mathf.Min( mat.GetFloat( "_BorderRadius" ), Mathf.Min( expand_size.x, expand_size.y ) * 0.5f );
 			var rect = expand_rect;
 			_collider.offset = rect.center;
 			// BoxCollider2D grows outward by edgeRadius, so the box is shrunk by twice the radius.

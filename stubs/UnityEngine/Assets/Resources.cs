@@ -186,6 +186,7 @@ namespace StandIn {
 					var type = Serializer.FindType(typeName);
 					if (type == null || !typeof(Component).IsAssignableFrom(type)) {
 						Debug.LogWarning("StandIn: unknown component type " + typeName + " in " + ctx.Source);
+						go.AddComponentRaw(typeof(StandInMissingScript));
 						continue;
 					}
 					var existing = go.GetComponent(type);

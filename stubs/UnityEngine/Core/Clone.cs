@@ -66,7 +66,7 @@ namespace UnityEngine
 			if (parent != null) tt.SetParent(parent, worldStays);
 			foreach (var comp in src.components.ToArray())
 			{
-				if (comp is Transform || comp.destroyed) continue;
+				if (comp is Transform || comp.destroyed && !(comp is StandInMissingScript)) continue;
 				var cc = go.AddComponentRaw(comp.GetType());
 				if (cc is Behaviour b) b.enabledFlag = ((Behaviour)comp).enabledFlag;
 				map[comp] = cc;

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Component, Behaviour and MonoBehaviour: the owner GameObject, component lookups, enabled with
-// OnEnable/OnDisable, coroutines; engine components advance their state in StandInTick once per frame.
+// OnEnable/OnDisable, coroutines; engine components advance their state in StandInTick once per frame; missing scripts.
 using System;
 using System.Collections;
 
@@ -33,6 +33,9 @@ namespace UnityEngine
 		// Called when the component or its GameObject is destroyed, after OnDestroy.
 		internal virtual void StandInOnDestroy() { }
 	}
+
+	// A component whose script is missing (an unknown type in an asset): it stays on its GameObject and reads as null.
+	sealed class StandInMissingScript : Component { public StandInMissingScript() { destroyed = true; all.Remove(serialId); } }
 
 	public class Behaviour : Component
 	{

@@ -31,6 +31,13 @@ namespace UnityEngine {
 			}
 		}
 
+		// The stand-in's meshes have one submesh.
+		public int[] GetTriangles(int submesh) {
+			if (submesh == 0) return triangles;
+			Debug.LogError("Failed getting triangles. Submesh index is out of bounds.");
+			return new int[0];
+		}
+
 		public Bounds bounds {
 			get { if (!m_BoundsValid) RecalculateBounds(); return m_Bounds; }
 			set { m_Bounds = value; m_BoundsValid = true; }

@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.Shader: shaders by name with the properties they declare, stable property ids, global values.
+// Stand-in for UnityEngine.Shader: shaders by name with the properties they declare (and their attributes), stable property
+// ids, global values.
 using System.Collections.Generic;
 
 namespace UnityEngine {
@@ -13,15 +14,42 @@ namespace UnityEngine {
 		static readonly string[] common = { "_Color", "_MainTex" };
 		static readonly Dictionary<string, int> ids = new Dictionary<string, int>();
 		static readonly List<string> names = new List<string>();
+		static Dictionary<string, string[]> custom = new Dictionary<string, string[]>();
 		static Dictionary<string, Shader> found = new Dictionary<string, Shader>();
 		static Dictionary<int, Vector4> globalVectors = new Dictionary<int, Vector4>();
 
 		internal string[] StandInProperties;
+		string[][] attributes;
 
+		// A declaration is written as in ShaderLab, attributes first: "[Toggle(USE_X)] _UseX".
 		Shader(string name) {
 			this.name = name;
-			StandInProperties = declared.TryGetValue(name, out var p) ? p : common;
+			var decl = custom.TryGetValue(name, out var c) ? c : declared.TryGetValue(name, out var p) ? p : common;
+			StandInProperties = new string[decl.Length];
+			attributes = new string[decl.Length][];
+			for (int i = 0; i < decl.Length; i++) {
+				var attrs = new List<string>();
+				string d = decl[i].Trim();
+				while (d.StartsWith("[")) {
+					int end = d.IndexOf(']');
+					attrs.Add(d.Substring(1, end - 1).Trim());
+					d = d.Substring(end + 1).TrimStart();
+				}
+				StandInProperties[i] = d;
+				attributes[i] = attrs.ToArray();
+			}
 		}
+
+		// A shader of the game's own (tests declare the ones they use); replaces an earlier one of that name.
+		internal static void StandInDeclare(string name, params string[] properties) {
+			custom[name] = properties;
+			found.Remove(name);
+		}
+
+		public int GetPropertyCount() => StandInProperties.Length;
+		public string GetPropertyName(int propertyIndex) => StandInProperties[propertyIndex];
+		public int GetPropertyNameId(int propertyIndex) => PropertyToID(StandInProperties[propertyIndex]);
+		public string[] GetPropertyAttributes(int propertyIndex) => (string[])attributes[propertyIndex].Clone();
 
 		public static Shader Find(string name) {
 			if (name == null) return null;
@@ -42,6 +70,7 @@ namespace UnityEngine {
 
 		internal static void StandInReset() {
 			found = new Dictionary<string, Shader>();
+			custom = new Dictionary<string, string[]>();
 			globalVectors = new Dictionary<int, Vector4>();
 		}
 	}

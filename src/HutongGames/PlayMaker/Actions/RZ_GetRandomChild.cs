@@ -39,6 +39,8 @@ namespace HutongGames.PlayMaker.Actions
 			}
 			if(noRepeat.Value)
 			{
+				if(tempInt.Count >= go.transform.childCount)
+					tempInt.Clear();
 				do
 				{
 					index = UnityEngine.Random.Range(0, go.transform.childCount);

@@ -14,7 +14,7 @@ namespace HutongGames.PlayMaker.Actions
 
 		public override void OnEnter()
 		{
-			if (!string.IsNullOrEmpty(startString.Value) && !string.IsNullOrEmpty(resultString.Value))
+			if (!string.IsNullOrEmpty(startString.Value))
 			{
 				switch (register)
 				{

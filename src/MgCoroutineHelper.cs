@@ -1,0 +1,30 @@
+/*
+ * Coroutines that run a callback later: an int waits that many frames, a float that many
+ * seconds (scaled time), and WaitEndOfFrameThenCallback waits for the end of the current frame.
+ */
+using System;
+using System.Collections;
+using UnityEngine;
+
+public static class MgCoroutineHelper
+{
+	public static IEnumerator WaitThenCallback(int frames, Action callback)
+	{
+		for (int i = 0; i < frames; i++) {
+			yield return null;
+		}
+		callback();
+	}
+
+	public static IEnumerator WaitThenCallback(float seconds, Action callback)
+	{
+		yield return new WaitForSeconds(seconds);
+		callback();
+	}
+
+	public static IEnumerator WaitEndOfFrameThenCallback(Action callback)
+	{
+		yield return new WaitForEndOfFrame();
+		callback();
+	}
+}
