@@ -106,6 +106,7 @@ public class CloseUIView : ButtonWidget
 			if(this.beforePrefabCloseEvent != null) this.beforePrefabCloseEvent(this);
 
 			// обработка флагов режима для UIView
+			AppState.instance.uiViewMode &= ~this.UIViewMode;
 			Messenger.Broadcast<MageAppUIViewMode> ("MageAppUIViewEvent.CloseUIView", this.UIViewMode);
 			this.OnAction ();
 			Messenger.Broadcast<MageAppUIViewMode> ("MageAppUIViewEvent.AfterCloseUIView", this.UIViewMode);
@@ -116,6 +117,7 @@ public class CloseUIView : ButtonWidget
 		if(this.beforePrefabCloseEvent != null) this.beforePrefabCloseEvent(this);
 
 		// обработка флагов режима для UIView
+		AppState.instance.uiViewMode &= ~this.UIViewMode;
 		Messenger.Broadcast<MageAppUIViewMode> ("MageAppUIViewEvent.CloseUIView", this.UIViewMode);
 
 		this.widgetSettings.canExecute = false;

@@ -18,7 +18,7 @@ public class TouchEffect : MonoBehaviour
         {
             if (_touchGO)
             {
-                Vector3 pos = GetComponent<Camera>().ScreenToWorldPoint(Input.mousePosition);
+                Vector3 pos = GetComponent<Camera>().ScreenToWorldPoint(Input.GetTouch(0).position);
                 // z is fixed at 5, whatever depth ScreenToWorldPoint returns.
                 pos = new Vector3(pos.x, pos.y, 5);
                 _touchGO.transform.position = pos;
@@ -50,7 +50,7 @@ public class TouchEffect : MonoBehaviour
         // layer are drawn only by other cameras.
         Camera.main.cullingMask &= ~(1 << LayerMask.NameToLayer("TransparentFX"));
 
-        Vector3 pos = GetComponent<Camera>().ScreenToWorldPoint(Input.mousePosition);
+        Vector3 pos = GetComponent<Camera>().ScreenToWorldPoint(Input.GetTouch(0).position);
         pos = new Vector3(pos.x, pos.y, 5);
         effectTouch.transform.position = pos;
 

@@ -17,6 +17,7 @@ public class SoundTests : EngineTest
 		((IDictionary)typeof(MageAudioMixer).GetField("groups", Statics).GetValue(null)).Clear();
 		typeof(MageAudioMixer).GetField("mixer_controller", Statics).SetValue(null, null);
 		typeof(AudioController).GetField("_listener_existed", Statics).SetValue(null, false);
+		MgAudioHelper.ResetAudioClick();
 	}
 
 	[Fact]
@@ -56,6 +57,25 @@ public class SoundTests : EngineTest
 		StandIn.Engine.Step(61);
 		Assert.False(music);
 		Assert.Null(GameObject.Find("Audio:Music"));
+	}
+
+	[Fact]
+	public void ClickAndOneShotSounds()
+	{
+		MgAudioHelper.Click(0.7f);
+		var click = GameObject.Find("_auto_AudioClick").GetComponent<AudioSource>();
+		Assert.Equal("SingleClick", click.clip.name);
+		Assert.True(click.isPlaying);
+		Assert.Equal(0.7f, click.volume);
+		StandIn.Engine.Step(13);
+		Assert.False(click.isPlaying);
+		MakeCamera();
+		var shot = MgAudioHelper.Play(Resources.Load<AudioClip>("Sounds/Jump"), speed: 2f);
+		StandIn.Engine.Step(26);
+		Assert.False(shot.isPlaying);
+		Assert.True(shot);
+		StandIn.Engine.Step(2);
+		Assert.False(shot);
 	}
 
 	[Fact]
@@ -102,5 +122,51 @@ public class SoundTests : EngineTest
 		StandIn.Engine.Step(2);
 		Assert.True(music.isPlaying);
 		Assert.InRange(music.time, at, at + 0.1f);
+	}
+
+	static (GameObject, Renderer) MusicButton(Texture2D on, Texture2D off)
+	{
+		typeof(AudioModeButton).GetField("isFirstRun", Statics).SetValue(null, true);
+		MakeCamera();
+		var _ = MonoBehaviourSingleton<InputMT>.Instance;
+		var go = new GameObject("MusicButton");
+		go.AddComponent<BoxCollider>();
+		var r = go.AddComponent<MeshRenderer>();
+		r.sharedMaterial = new Material(Shader.Find("Unlit/Texture"));
+		var button = go.AddComponent<AudioModeButton>();
+		(button.on, button.off, button.uriAudioObject) = (on, off, "Audio/BackgroundMusic");
+		StandIn.Engine.Step();
+		return (go, r);
+	}
+
+	[Fact]
+	public void MusicButtonTogglesTheMusicItsTextureAndTheSavedChoice()
+	{
+		Texture2D on = new Texture2D(1, 1), off = new Texture2D(1, 1);
+		var (button, r) = MusicButton(on, off);
+		var music = GameObject.Find("_fvtAuto_BackgroundMusic").GetComponent<AudioSource>();
+		Assert.Same(on, r.material.mainTexture);
+		Assert.False(music.isPlaying);
+		StandIn.Engine.Step(30);
+		Assert.True(music.isPlaying);
+		Tap(button);
+		StandIn.Engine.Step(30);
+		float at = music.time;
+		Assert.False(music.isPlaying);
+		Assert.Same(off, r.material.mainTexture);
+		Assert.Equal(0, PlayerPrefs.GetInt("Music", 1));
+		Tap(button);
+		StandIn.Engine.Step(30);
+		Assert.True(music.isPlaying);
+		Assert.InRange(music.time, at, at + 0.1f);
+		Assert.Same(on, r.material.mainTexture);
+		Assert.Equal(1, PlayerPrefs.GetInt("Music", 0));
+		Tap(button);
+		StandIn.Engine.Step(30);
+		Restart();
+		(button, r) = MusicButton(on, off);
+		StandIn.Engine.Step(60);
+		Assert.Same(off, r.material.mainTexture);
+		Assert.False(GameObject.Find("_fvtAuto_BackgroundMusic").GetComponent<AudioSource>().isPlaying);
 	}
 }
