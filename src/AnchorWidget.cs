@@ -250,6 +250,6 @@ public class AnchorWidget : BaseBehavior<FullSerializerSerializer> {
         if(rendererWidget == null){
             rendererWidget = gameObject;
         }
-        StartCoroutine(MgCoroutineHelper.WaitThenCallback(waitFrameToResize,_ResizeWidget));
+        StartCoroutine(MgCoroutineHelper.WaitThenCallback(waitFrameToResize,ResizeWidget));
     }
 }

@@ -96,13 +96,13 @@ public class AnchorWidgetRZ : BaseBehavior
 
 		Vector3 tempPosition = Vector3.zero;
 
-		AnchorWidget anchorWidget = null;
+		AnchorWidgetRZ anchorWidget = null;
 
 		Renderer rendererThis = GetComponent<Renderer>();
 		Renderer rendererRelative = null;
 		if (relativeWidget)
 		{
-			anchorWidget = relativeWidget.GetComponent<AnchorWidget>();
+			anchorWidget = relativeWidget.GetComponent<AnchorWidgetRZ>();
 			if (anchorWidget)
 			{
 				anchorWidget.ResizeWidget();
@@ -243,7 +243,7 @@ public class AnchorWidgetRZ : BaseBehavior
 
 	void Start () {
 
-		StartCoroutine(MgCoroutineHelper.WaitThenCallback(waitFrameToResize, _ResizeWidget));
+		StartCoroutine(MgCoroutineHelper.WaitThenCallback(waitFrameToResize, ResizeWidget));
 	}
 
 

@@ -14,7 +14,6 @@ public static class MgCommonUtils
 
 	// In the order of MageAppAspectRatio from Aspect5by4 (-1) to Aspect16by9 (3).
 	private static readonly float[] aspectRatios = { 5f / 4f, 4f / 3f, 3f / 2f, 16f / 10f, 16f / 9f };
-	private const float aspectTolerance = 0.03f;
 
 	private static int _cachedWidth = -1, _cachedHeight = -1;
 	private static MageAppAspectRatio _cachedAspect;
@@ -41,27 +40,25 @@ public static class MgCommonUtils
 	}
 
 	// Index into aspectRatios of the ratio nearest to the given one (folded to landscape).
-	private static int NearestAspect(float ratio, out float distance)
+	private static int NearestAspect(float ratio)
 	{
 		if (ratio < 1f) ratio = 1f / ratio;
 		int best = 0;
 		for (int i = 1; i < aspectRatios.Length; i++) {
 			if (Mathf.Abs(aspectRatios[i] - ratio) < Mathf.Abs(aspectRatios[best] - ratio)) best = i;
 		}
-		distance = Mathf.Abs(aspectRatios[best] - ratio);
 		return best;
 	}
 
-	// The camera's aspect, or the screen's without a camera (cached until the screen size
-	// changes or ResetAspect); AspectOthers when no supported ratio is within 0.03.
+	// The supported aspect nearest to the camera's ratio, or the screen's without a camera (cached
+	// until the screen size changes or ResetAspect): 2:1 gives Aspect16by9, which the anchored
+	// widgets tell apart from 16:9 by the camera's ratio itself.
 	public static MageAppAspectRatio GetAspectRatio(Camera cam = null)
 	{
 		if (cam == null && _cachedWidth == Screen.width && _cachedHeight == Screen.height) {
 			return _cachedAspect;
 		}
-		float distance;
-		int index = NearestAspect(cam != null ? cam.aspect : screenAspect, out distance);
-		var aspect = distance <= aspectTolerance ? (MageAppAspectRatio)(index - 1) : MageAppAspectRatio.AspectOthers;
+		var aspect = (MageAppAspectRatio)(NearestAspect(cam != null ? cam.aspect : screenAspect) - 1);
 		if (cam == null) {
 			_cachedWidth = Screen.width;
 			_cachedHeight = Screen.height;
@@ -73,8 +70,7 @@ public static class MgCommonUtils
 	// 0 (5:4) to 4 (16:9): the supported ratio nearest to the screen's.
 	public static int GetAspectRatioToIndex()
 	{
-		float distance;
-		return NearestAspect(screenAspect, out distance);
+		return NearestAspect(screenAspect);
 	}
 
 	public static void ResetAspect()

@@ -4,6 +4,7 @@ using I2.Loc;
 
 public class Total_RemoteTextControl : MonoBehaviour
 {
+    public string RemoteVariableName;
     Dictionary<string, string> textsByLanguage = new Dictionary<string, string> ();
     string s;
 
@@ -11,7 +12,7 @@ public class Total_RemoteTextControl : MonoBehaviour
     {
         try
         {
-            string textToParse = "";
+            string textToParse = PlayerPrefs.GetString("Total/" + RemoteVariableName);
             Debug.Log(textToParse);
             string[] results = textToParse.Split(new[] { '[', ']' });
             for (int i = 0; i < results.Length - 1; i += 2) {

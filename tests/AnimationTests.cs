@@ -4,11 +4,17 @@ using Beldero.Anim;
 using Beldero.Utils;
 using MileNor.Anim;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 // J21 animation helpers, J22 frame capture.
 public class AnimationTests : EngineTest
 {
+	public AnimationTests()
+	{
+		SoundTests.ClearSoundStatics();
+	}
+
 	[Fact]
 	public void AlphaControllerSetsTheMaterialAlphaWhenItChanges()
 	{
@@ -86,6 +92,38 @@ public class AnimationTests : EngineTest
 		StandIn.Engine.Step(2);
 		Assert.Same(frames[1], r.material.mainTexture);
 		Assert.Equal(1f, swap.activeTextureIndex);
+	}
+
+	[Fact]
+	public void WowLogoShowsAfterASecondAndATapEndsItIntoTheMainScene()
+	{
+		StandIn.Engine.AddScene("Logo", () => {
+			MakeCamera();
+			var logo = new GameObject("WowLogo");
+			logo.AddComponent<BoxCollider>();
+			logo.AddComponent<Animator>().runtimeAnimatorController = Resources.Load<RuntimeAnimatorController>("Anim/WowLogo");
+			var sound = logo.AddComponent<AudioSource>();
+			sound.playOnAwake = false;
+			sound.clip = Resources.Load<AudioClip>("Sounds/WowLogo");
+			new GameObject("Art").AddComponent<MeshRenderer>().transform.parent = logo.transform;
+			logo.AddComponent<WowLogoController>();
+		});
+		StandIn.Engine.AddScene("Main", () => MakeCamera());
+		SceneManager.LoadScene(0);
+		StandIn.Engine.Step(2);
+		var go = GameObject.Find("WowLogo");
+		var art = go.GetComponentInChildren<Renderer>();
+		Assert.False(art.enabled || go.GetComponent<Collider>().enabled);
+		StandIn.Engine.Step(60);
+		Assert.True(art.enabled && go.GetComponent<Collider>().enabled && go.GetComponent<AudioSource>().isPlaying);
+		Assert.True(go.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Start"));
+		Tap(go);
+		Assert.False(go.GetComponent<AudioSource>().isPlaying);
+		Assert.True(go.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("End"));
+		StandIn.Engine.Step(55);
+		Assert.Equal(0, SceneManager.GetActiveScene().buildIndex);
+		StandIn.Engine.Step(10);
+		Assert.Equal(1, SceneManager.GetActiveScene().buildIndex);
 	}
 
 	[Fact]

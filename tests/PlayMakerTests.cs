@@ -204,6 +204,18 @@ public class PlayMakerTests : EngineTest
 		StandIn.Engine.Step(27);
 		Assert.Equal(new Vector3(4f, 0f, 5f), ball.transform.position);
 		Assert.Equal("landed", ballFsm.LastTransition);
+
+		typeof(InputMT).TypeInitializer.Invoke(null, null);
+		var press = new RZ_GetMouseButton();
+		fsm.StandInRun(press);
+		StandIn.Engine.Step();
+		Assert.False(press.storeResult.Value);
+		StandIn.Engine.SetMouseButton(0, true);
+		StandIn.Engine.Step();
+		Assert.True(press.storeResult.Value);
+		StandIn.Engine.SetMouseButton(0, false);
+		StandIn.Engine.Step();
+		Assert.False(press.storeResult.Value);
 	}
 
 	[Fact]

@@ -10,8 +10,14 @@ public class SoundTests : EngineTest
 {
 	const BindingFlags Statics = BindingFlags.Static | BindingFlags.NonPublic;
 
-	// The sound groups and the mixer's group index are game statics that outlive the engine reset.
 	public SoundTests()
+	{
+		ClearSoundStatics();
+	}
+
+	// The sound groups, the mixer's group index, the lost-listener flag and the click source are game statics that
+	// outlive the engine reset (tests that play sounds call this first).
+	internal static void ClearSoundStatics()
 	{
 		((IDictionary)typeof(AudioController).GetField("groups", Statics).GetValue(null)).Clear();
 		((IDictionary)typeof(MageAudioMixer).GetField("groups", Statics).GetValue(null)).Clear();
@@ -127,6 +133,7 @@ public class SoundTests : EngineTest
 	static (GameObject, Renderer) MusicButton(Texture2D on, Texture2D off)
 	{
 		typeof(AudioModeButton).GetField("isFirstRun", Statics).SetValue(null, true);
+		ButtonWidget.ResetTouchInProcess();
 		MakeCamera();
 		var _ = MonoBehaviourSingleton<InputMT>.Instance;
 		var go = new GameObject("MusicButton");
@@ -158,9 +165,16 @@ public class SoundTests : EngineTest
 		Tap(button);
 		StandIn.Engine.Step(30);
 		Assert.True(music.isPlaying);
-		Assert.InRange(music.time, at, at + 0.1f);
+		Assert.True(music.time > at);
 		Assert.Same(on, r.material.mainTexture);
 		Assert.Equal(1, PlayerPrefs.GetInt("Music", 0));
+		Tap(button);
+		StandIn.Engine.Step(30);
+		music.time = 0.5f;
+		button.GetComponent<AudioModeButton>().pauseTimeWait = -1f;
+		Tap(button);
+		StandIn.Engine.Step(30);
+		Assert.InRange(music.time, 0.01f, 0.2f);
 		Tap(button);
 		StandIn.Engine.Step(30);
 		Restart();

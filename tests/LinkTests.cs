@@ -1,0 +1,135 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+// J11: link and review buttons tapped after start-up, with and without the parental gate.
+public class LinkTests : EngineTest
+{
+	readonly AppState app;
+
+	public LinkTests()
+	{
+		Messenger.eventTable.Clear();
+		ButtonWidget.ResetTouchInProcess();
+		MakeCamera();
+		AppState.Run();
+		StandIn.Engine.Step(8);
+		app = AppState.instance;
+	}
+
+	// A button as a scene holds it: fields set before Awake.
+	static T Button<T>(string name, float x, Action<T> set = null) where T : BaseOpenUrlButton
+	{
+		var go = new GameObject(name);
+		go.SetActive(false);
+		go.transform.position = new Vector3(x, 0f, 0f);
+		go.AddComponent<BoxCollider>();
+		var b = go.AddComponent<T>();
+		set?.Invoke(b);
+		go.SetActive(true);
+		return b;
+	}
+
+	// Tap, then the wobble runs out and the action follows.
+	static void TapAndWait(Component b)
+	{
+		Tap(b.gameObject);
+		StandIn.Engine.Step(30);
+	}
+
+	static int Count(string line)
+	{
+		return StandIn.Engine.Log.FindAll(l => l == line).Count;
+	}
+
+	// The two-finger swipe down of the English gate.
+	static void PassGate()
+	{
+		foreach (var (y, phase) in new[] { (500f, TouchPhase.Began), (450f, TouchPhase.Moved), (300f, TouchPhase.Moved), (300f, TouchPhase.Ended) })
+		{
+			StandIn.Engine.SetTouches(new Touch { fingerId = 0, position = new Vector2(400f, y), phase = phase },
+				new Touch { fingerId = 1, position = new Vector2(600f, y), phase = phase });
+			StandIn.Engine.Step();
+			Console.WriteLine("LOG mt=" + Input.multiTouchEnabled + " n=" + Input.touchCount + " y=" + Input.mousePosition.y + " gate=" + UnityEngine.Object.FindObjectOfType<BaseParentalGateController>());
+		}
+		StandIn.Engine.SetTouches();
+		StandIn.Engine.Step();
+	}
+
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void UrlButtonTapOpensItsUrlAndSendsEvents(bool gated)
+	{
+		var b = Button<UriOpenButton>("Link", -4f, u => {
+			u.defaultUri = "https://example.com/kids";
+			u.widgetSettings = new ButtonWidget.ButtonWidgetSettings { parentalGate = gated };
+		});
+		Assert.True(Logged("Analytics UriOpenButton {action=create, sender=Link}"));
+		TapAndWait(b);
+		Assert.True(Logged("Analytics UriOpenButton {action=touch, sender=Link}"));
+		if (gated)
+		{
+			Assert.True(app.isShowParentalGate);
+			Assert.False(Logged("OpenURL"));
+			PassGate();
+			foreach (var l in StandIn.Engine.Log) Console.WriteLine("LOG " + l);
+			Assert.False(app.isShowParentalGate);
+		}
+		Assert.True(Logged("Analytics UriOpenButton {action=open, sender=Link}"));
+		Assert.Equal(1, Count("OpenURL https://example.com/kids"));
+		Assert.Equal(1, PlayerPrefs.GetInt("mg_openUri_UriOpenButton"));
+
+		UnityEngine.Object.Destroy(b.gameObject);
+		StandIn.Engine.Step();
+		Assert.True(Logged("Analytics UriOpenButton {action=destroy, sender=Link}"));
+	}
+
+	[Fact]
+	public void EmptyOrLockedLinkOpensNothing()
+	{
+		TapAndWait(Button<UrlHomeButton>("Home", -4f));
+		TapAndWait(Button<DevPageButton>("Dev", -2f));
+		TapAndWait(Button<SupportButton>("Support", 0f));
+		Assert.True(Logged("Analytics SupportButton {action=create, sender=Support}"));
+		Assert.False(Logged("action=touch"));
+
+		app.lockWidgets = true;
+		var locked = Button<UriOpenButton>("Locked", 2f, u => u.defaultUri = "https://example.com/a");
+		TapAndWait(locked);
+		Assert.False(Logged("OpenURL"));
+		var free = Button<UriOpenButton>("Free", 4f, u => {
+			u.defaultUri = "https://example.com/b";
+			u.ignoreLockWidget = true;
+		});
+		TapAndWait(free);
+		Assert.False(Logged("OpenURL https://example.com/a"));
+		Assert.True(Logged("OpenURL https://example.com/b"));
+	}
+
+	[Fact]
+	public void ReviewButtonsOpenTheReviewPageAndCountOpens()
+	{
+		Assert.True(ReviewRequestProxy.CanRequestReview());
+		TapAndWait(Button<ReviewButton>("Rate", -4f));
+		Assert.True(Logged("Analytics ReviewButton {action=open, sender=Rate}"));
+		string opened = StandIn.Engine.Log.Find(l => l.StartsWith("OpenURL "));
+		Assert.Contains(AppSettings.instance.appInfo.appId, opened);
+		Assert.Equal(1, ReviewRequestProxy.countOpenReview);
+		Assert.False(ReviewRequestProxy.CanRequestReview());
+		ReviewRequestProxy.RequestReview();
+		Assert.Equal(1, Count(opened));
+
+		MonoBehaviour done = null;
+		var mage = Button<MageReviewButton>("RateView", 0f, m => m.doneRequestReviewHandler = p => done = p);
+		Assert.True((app.uiViewMode & MageAppUIViewMode.ReviewView) != 0);
+		TapAndWait(mage);
+		Assert.True(Logged("Analytics MageReviewButton {action=open, sender=RateView}"));
+		Assert.Equal(2, Count(opened));
+		Assert.Equal(2, PlayerPrefs.GetInt(ReviewRequestProxy.keyReviewPlayerPrefs));
+		UnityEngine.Object.Destroy(mage.gameObject);
+		StandIn.Engine.Step();
+		Assert.Same(mage, done);
+		Assert.Equal(MageAppUIViewMode.NormalView, app.uiViewMode & MageAppUIViewMode.ReviewView);
+	}
+}
