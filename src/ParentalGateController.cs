@@ -59,7 +59,7 @@ public class ParentalGateController : BaseParentalGateController
                 return;
             }
             _isMoving = true;
-            _startPosY = Input.mousePosition.y;
+            _startPosY = r.touchLocation().y;
         };
         _recognizer.gestureCompleteEvent += r =>
         {
@@ -71,7 +71,7 @@ public class ParentalGateController : BaseParentalGateController
             if (_isMoving)
             {
                 _isMoving = false;
-                if (_startPosY - Input.mousePosition.y > _magnitudeMoving)
+                if (_startPosY - r.touchLocation().y > _magnitudeMoving)
                 {
                     DoAction(true);
                     return;

@@ -2,7 +2,7 @@
  * Sets off a firecracker prop when it is pressed, or dragged over while button 0 is held. It
  * enables the Animator, sets the PlayMaker float yspd to slowSpeed, removes the collider and plays
  * soundName at volume. Both MT mouse handlers run these same steps; OnMouseEnterMT acts only while
- * the button is down.
+ * the button is held from an earlier frame (the press itself is OnMouseDownMT's, in the same frame).
  */
 using UnityEngine;
 using Beldero;
@@ -17,7 +17,7 @@ public class RZ_FirecrackerExploser : MonoBehaviour
 
     void OnMouseEnterMT()
     {
-        if (InputMT.GetMouseButton(0))
+        if (InputMT.GetMouseButton(0) && !InputMT.GetMouseButtonDown(0))
         {
             var anim = transform.GetComponent<Animator>();
             if (anim != null)

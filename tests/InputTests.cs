@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.Reflection;
 using Beldero.Utils;
 using UnityEngine;
 using Xunit;
@@ -26,10 +28,18 @@ public class InputTests : EngineTest
 
 	public InputTests()
 	{
-		// InputMT keeps its pointer, frame and menu state in statics: start each test as a fresh run would.
-		typeof(InputMT).TypeInitializer.Invoke(null, null);
+		ResetInputMT();
 		Messenger.eventTable.Clear();
 		got.Clear();
+	}
+
+	// InputMT keeps its pointer, frame and menu state in statics: start as a fresh run would (settings stay).
+	internal static void ResetInputMT()
+	{
+		foreach (var f in typeof(InputMT).GetFields(BindingFlags.Static | BindingFlags.NonPublic))
+			if (!f.IsLiteral && !f.Name.StartsWith("DEFAULT_") && !f.Name.StartsWith("_touch") && !f.Name.Contains("BackingField"))
+				f.SetValue(null, f.Name == "menus" ? new List<InputMTMenu>() : f.Name == "last_frame" || f.Name == "tracking_id" ? -1
+					: f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
 	}
 
 	static GameObject Box(string name, float x, float y, GameObject parent = null)
@@ -126,6 +136,7 @@ public class InputTests : EngineTest
 		eye.reactionRange = 1f;
 		eye.lookLag = 0f;
 		eye.residualTime = 0.5f;
+		var input = MonoBehaviourSingleton<InputMT>.Instance;
 		StandIn.Engine.Step();
 
 		StandIn.Engine.SetMousePosition(At(3f, 0f));

@@ -42,18 +42,17 @@ public class LinkTests : EngineTest
 		return StandIn.Engine.Log.FindAll(l => l == line).Count;
 	}
 
-	// The two-finger swipe down of the English gate.
+	// The picture gate (German): tap the answer that the shown question asks for.
 	static void PassGate()
 	{
-		foreach (var (y, phase) in new[] { (500f, TouchPhase.Began), (450f, TouchPhase.Moved), (300f, TouchPhase.Moved), (300f, TouchPhase.Ended) })
-		{
-			StandIn.Engine.SetTouches(new Touch { fingerId = 0, position = new Vector2(400f, y), phase = phase },
-				new Touch { fingerId = 1, position = new Vector2(600f, y), phase = phase });
-			StandIn.Engine.Step();
-			Console.WriteLine("LOG mt=" + Input.multiTouchEnabled + " n=" + Input.touchCount + " y=" + Input.mousePosition.y + " gate=" + UnityEngine.Object.FindObjectOfType<BaseParentalGateController>());
-		}
-		StandIn.Engine.SetTouches();
-		StandIn.Engine.Step();
+		var view = UnityEngine.Object.FindObjectOfType<BaseParentalGateController>().transform;
+		string answer = null;
+		foreach (Transform row in view.Find("question"))
+			if (row.GetComponent<Renderer>().enabled)
+				answer = row.name.Substring(row.name.Length - 1);
+		foreach (Transform slot in view.Find("answers"))
+			if (slot.GetChild(0).name == answer)
+				Tap(slot.gameObject);
 	}
 
 	[Theory]
@@ -66,6 +65,8 @@ public class LinkTests : EngineTest
 			u.widgetSettings = new ButtonWidget.ButtonWidgetSettings { parentalGate = gated };
 		});
 		Assert.True(Logged("Analytics UriOpenButton {action=create, sender=Link}"));
+		if (gated)
+			app.currentLang = MageAppUILang.de;
 		TapAndWait(b);
 		Assert.True(Logged("Analytics UriOpenButton {action=touch, sender=Link}"));
 		if (gated)
@@ -73,7 +74,6 @@ public class LinkTests : EngineTest
 			Assert.True(app.isShowParentalGate);
 			Assert.False(Logged("OpenURL"));
 			PassGate();
-			foreach (var l in StandIn.Engine.Log) Console.WriteLine("LOG " + l);
 			Assert.False(app.isShowParentalGate);
 		}
 		Assert.True(Logged("Analytics UriOpenButton {action=open, sender=Link}"));

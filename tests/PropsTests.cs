@@ -133,6 +133,13 @@ public class PropsTests : EngineTest
 		return go;
 	}
 
+	static void Pointer(GameObject at, bool down)
+	{
+		StandIn.Engine.SetMousePosition(Camera.main.WorldToScreenPoint(at.transform.position));
+		StandIn.Engine.SetMouseButton(0, down);
+		StandIn.Engine.Step();
+	}
+
 	[Fact]
 	public void FirecrackerGoesOffOncePerTapOrDragWithItsSound()
 	{
@@ -150,16 +157,14 @@ public class PropsTests : EngineTest
 		Assert.Equal(400f, a.GetComponent<PlayMakerFSM>().FsmVariables.GetFsmFloat("yspd").Value);
 		Assert.Null(a.GetComponent<Collider>());
 		Assert.Equal(1, Playing("Jump"));
-		Tap(empty);
+		Pointer(a, true);
+		Pointer(a, false);
 		Assert.Equal(1, Playing("Jump"));
 
 		// Pressed on empty ground, then dragged over B.
-		StandIn.Engine.SetMousePosition(Camera.main.WorldToScreenPoint(empty.transform.position));
-		StandIn.Engine.SetMouseButton(0, true);
-		StandIn.Engine.Step();
+		Pointer(empty, true);
 		Assert.False(b.GetComponent<Animator>().enabled);
-		StandIn.Engine.SetMousePosition(Camera.main.WorldToScreenPoint(b.transform.position));
-		StandIn.Engine.Step();
+		Pointer(b, true);
 		Assert.True(b.GetComponent<Animator>().enabled);
 		Assert.Equal(2, Playing("Jump"));
 	}

@@ -135,7 +135,7 @@ public class SoundTests : EngineTest
 		typeof(AudioModeButton).GetField("isFirstRun", Statics).SetValue(null, true);
 		ButtonWidget.ResetTouchInProcess();
 		MakeCamera();
-		var _ = MonoBehaviourSingleton<InputMT>.Instance;
+		AppState.Run();
 		var go = new GameObject("MusicButton");
 		go.AddComponent<BoxCollider>();
 		var r = go.AddComponent<MeshRenderer>();
