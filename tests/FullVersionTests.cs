@@ -116,7 +116,10 @@ public class FullVersionTests : EngineTest
 	public void InstalledFullAppClearsTheSceneAndOffersTheSwitch(bool noController)
 	{
 		bool reloaded = false;
-		StandIn.Engine.AddScene("Logo", () => reloaded = true);
+		StandIn.Engine.AddScene("Logo", () => {
+			reloaded = true;
+			new GameObject("Bugo").AddComponent<BugoGlobal>();
+		});
 		StandIn.Device.InstalledApps.Add(FullApp);
 		var toy = new GameObject("Toy");
 		StartApp(true);
@@ -137,7 +140,6 @@ public class FullVersionTests : EngineTest
 		Assert.Equal(!noController, Logged("Analytics FVTSwitchAppController {action=close"));
 		Assert.Equal(!noController, button == null);
 		Assert.Equal(!noController, reloaded);
-		foreach (var l in StandIn.Engine.Log) Console.WriteLine("LOG " + l);
 	}
 
 	[Fact]

@@ -205,7 +205,6 @@ public class PlayMakerTests : EngineTest
 		Assert.Equal(new Vector3(4f, 0f, 5f), ball.transform.position);
 		Assert.Equal("landed", ballFsm.LastTransition);
 
-		typeof(InputMT).TypeInitializer.Invoke(null, null);
 		var press = new RZ_GetMouseButton();
 		fsm.StandInRun(press);
 		StandIn.Engine.Step();

@@ -14,7 +14,7 @@ public abstract class EngineTest : IDisposable
 	{
 		dataPath = Path.Combine(Path.GetTempPath(), "standin-tests", Guid.NewGuid().ToString("N"));
 		Environment.SetEnvironmentVariable("STANDIN_DATA_PATH", dataPath);
-		StandIn.Engine.Reset();
+		Restart();
 	}
 
 	public void Dispose()
@@ -26,6 +26,10 @@ public abstract class EngineTest : IDisposable
 	protected static void Restart()
 	{
 		StandIn.Engine.Reset();
+		// The game's own statics that outlive the engine's objects.
+		Messenger.eventTable.Clear();
+		InputTests.ResetInputMT();
+		SoundTests.ClearSoundStatics();
 	}
 
 	protected static Camera MakeCamera()
