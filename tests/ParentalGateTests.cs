@@ -12,7 +12,6 @@ public class ParentalGateTests : EngineTest
 
 	public ParentalGateTests()
 	{
-		Messenger.eventTable.Clear();
 		Messenger.AddListener("mg_pgSuccess", () => heard.Add("mg_pgSuccess"));
 		Messenger.AddListener("mg_pgReject", () => heard.Add("mg_pgReject"));
 		MakeCamera();
