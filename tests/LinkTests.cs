@@ -110,7 +110,9 @@ public class LinkTests : EngineTest
 	[Fact]
 	public void ReviewButtonsOpenTheReviewPageAndCountOpens()
 	{
-		Assert.True(ReviewRequestProxy.CanRequestReview());
+		ReviewRequestProxy.RequestReview();
+		Assert.True(Logged("OpenURL market://details?id=" + AppSettings.instance.appInfo.appId));
+		PlayerPrefs.DeleteKey(ReviewRequestProxy.keyReviewPlayerPrefs);
 		TapAndWait(Button<ReviewButton>("Rate", -4f));
 		Assert.True(Logged("Analytics ReviewButton {action=open, sender=Rate}"));
 		string opened = StandIn.Engine.Log.Find(l => l.StartsWith("OpenURL "));
@@ -118,14 +120,14 @@ public class LinkTests : EngineTest
 		Assert.Equal(1, ReviewRequestProxy.countOpenReview);
 		Assert.False(ReviewRequestProxy.CanRequestReview());
 		ReviewRequestProxy.RequestReview();
-		Assert.Equal(1, Count(opened));
+		Assert.Equal(2, Count(opened));
 
 		MonoBehaviour done = null;
 		var mage = Button<MageReviewButton>("RateView", 0f, m => m.doneRequestReviewHandler = p => done = p);
 		Assert.True((app.uiViewMode & MageAppUIViewMode.ReviewView) != 0);
 		TapAndWait(mage);
 		Assert.True(Logged("Analytics MageReviewButton {action=open, sender=RateView}"));
-		Assert.Equal(2, Count(opened));
+		Assert.Equal(3, Count(opened));
 		Assert.Equal(2, PlayerPrefs.GetInt(ReviewRequestProxy.keyReviewPlayerPrefs));
 		UnityEngine.Object.Destroy(mage.gameObject);
 		StandIn.Engine.Step();

@@ -8,11 +8,6 @@ using Xunit;
 // J29 remote settings and remote text; J35 mini-game props.
 public class PropsTests : EngineTest
 {
-	public PropsTests()
-	{
-		Messenger.eventTable.Clear();
-	}
-
 	static DK_FF3_LoadRemoteSettings.RemoteVariable Var(string name, variableType type, string value, bool once)
 	{
 		return new DK_FF3_LoadRemoteSettings.RemoteVariable { RemoteVariableName = name, varType = type, defaultValue = value, loadOnce = once };
