@@ -39,6 +39,24 @@ public class DebugTests : EngineTest
 	}
 
 	[Fact]
+	public void LogsWindowShowsOnlyTheLogsOfItsTagFilter()
+	{
+		var gui = new GameObject("Debug").AddComponent<DebugGUI>();
+		gui.InitWindows();
+		DebugGUI.LogTag = "A";
+		Debug.Log("a-log");
+		DebugGUI.LogTag = "B";
+		Debug.LogWarning("b-warning");
+		DebugGUI.LogTag = null;
+		gui.wndLogs.filterTag = "A";
+		gui.wndLogs.Show();
+		GUILayout.StandInDrawn.Clear();
+		StandIn.Engine.Step();
+		Assert.Contains("a-log", GUILayout.StandInDrawn);
+		Assert.DoesNotContain("b-warning", GUILayout.StandInDrawn);
+	}
+
+	[Fact]
 	public void TapThereAndBackWithinASecondOpensTheMainWindow()
 	{
 		var gui = new GameObject("Debug").AddComponent<DebugGUI>();

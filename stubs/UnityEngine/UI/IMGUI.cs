@@ -1,6 +1,7 @@
 // Stand-in for Unity's immediate-mode GUI (GUI, GUILayout, GUIStyle, GUISkin, GUIContent, GUIUtility, TextEditor, RectOffset, TextAnchor):
 // it lays out and draws nothing and reports no clicks; windows call their function once per call; state (colours, matrix, skin) is kept.
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine {
 	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
@@ -74,9 +75,12 @@ namespace UnityEngine {
 		public static Vector2 BeginScrollView(Vector2 scrollPosition, params GUILayoutOption[] options) => scrollPosition;
 		public static void EndScrollView() {}
 		public static void FlexibleSpace() {}
-		public static void Label(string text, params GUILayoutOption[] options) {}
-		public static bool Button(string text, params GUILayoutOption[] options) => false;
-		public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options) => false;
+		// The texts of the labels and buttons drawn, in order (tests read and clear it); nothing is laid out.
+		internal static readonly List<string> StandInDrawn = new List<string>();
+		internal static void StandInReset() => StandInDrawn.Clear();
+		public static void Label(string text, params GUILayoutOption[] options) => StandInDrawn.Add(text);
+		public static bool Button(string text, params GUILayoutOption[] options) { StandInDrawn.Add(text); return false; }
+		public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options) { StandInDrawn.Add(text); return false; }
 		public static bool Toggle(bool value, string text, params GUILayoutOption[] options) => value;
 		public static bool Toggle(bool value, string text, GUIStyle style, params GUILayoutOption[] options) => value;
 		public static float HorizontalSlider(float value, float leftValue, float rightValue, params GUILayoutOption[] options) => value;
