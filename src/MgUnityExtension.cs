@@ -7,6 +7,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using UnityEngine;
+using Beldero.Utils;
 
 public static class MgUnityExtension
 {
@@ -120,11 +121,7 @@ public static class MgUnityExtension
 	// The hierarchy path from the root, e.g. "Canvas/Menu/Button".
 	public static string GetFullName(this GameObject go)
 	{
-		string path = go.name;
-		for (Transform t = go.transform.parent; t != null; t = t.parent) {
-			path = t.name + "/" + path;
-		}
-		return path;
+		return go.transform.HierarchyPath();
 	}
 
 	// Sets the world (lossy) scale by dividing it by the parent's world scale on each axis.

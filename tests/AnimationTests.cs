@@ -10,11 +10,6 @@ using Xunit;
 // J21 animation helpers, J22 frame capture.
 public class AnimationTests : EngineTest
 {
-	public AnimationTests()
-	{
-		SoundTests.ClearSoundStatics();
-	}
-
 	[Fact]
 	public void AlphaControllerSetsTheMaterialAlphaWhenItChanges()
 	{

@@ -22,7 +22,6 @@ public class ButtonTests : EngineTest
 
 	public ButtonTests()
 	{
-		Messenger.eventTable.Clear();
 		ButtonWidget.ResetTouchInProcess();
 		ButtonWidgetStd.ResetTouchInProcess();
 		// The app's start: AppState makes InputMT (usingInputMT), which turns pointer input into messages.

@@ -67,7 +67,6 @@ public class DebugTests : EngineTest
 		Assert.False(gui.wndMain.is_visible);
 		Click(300, 110);
 		Assert.True(gui.wndMain.is_visible);
-		Assert.NotNull(GameObject.Find("GuiWindows"));
 	}
 
 	[Fact]

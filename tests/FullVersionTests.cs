@@ -17,7 +17,6 @@ public class FullVersionTests : EngineTest
 
 	public FullVersionTests()
 	{
-		Messenger.eventTable.Clear();
 		ButtonWidget.ResetTouchInProcess();
 	}
 

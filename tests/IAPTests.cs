@@ -7,11 +7,6 @@ public class IAPTests : EngineTest
 {
 	const string Full = "com.example.kidsgame.lite.full", Animals = "com.example.kidsgame.lite.animals";
 
-	public IAPTests()
-	{
-		Messenger.eventTable.Clear();
-	}
-
 	// The app started as a player runs it (AppState starts the purchase controller and InputMT), with a locked item.
 	static GameObject StartWithLock(string product)
 	{
@@ -80,7 +75,6 @@ public class IAPTests : EngineTest
 		Assert.True(MgLocalPrefs.instance.HasKey(Animals + "_IAPBaseProduct"));
 
 		Restart();
-		Messenger.eventTable.Clear();
 		var products = InAppProducts.instance;
 		Assert.True(products.GetUnlockByID(Animals));
 		Assert.False(products.GetUnlockByID(Full));

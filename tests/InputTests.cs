@@ -28,8 +28,6 @@ public class InputTests : EngineTest
 
 	public InputTests()
 	{
-		ResetInputMT();
-		Messenger.eventTable.Clear();
 		got.Clear();
 	}
 

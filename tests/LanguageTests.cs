@@ -9,7 +9,6 @@ public class LanguageTests : EngineTest
 {
 	public LanguageTests()
 	{
-		Messenger.eventTable.Clear();
 		ButtonWidget.ResetTouchInProcess();
 	}
 

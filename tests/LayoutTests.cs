@@ -5,11 +5,6 @@ using Xunit;
 // J10: the UI container follows the camera size, widgets are pinned to screen edges or beside another widget.
 public class LayoutTests : EngineTest
 {
-	public LayoutTests()
-	{
-		Messenger.eventTable.Clear();
-	}
-
 	static T Widget<T>(string name, float w, float h) where T : Component
 	{
 		var go = new GameObject(name);
@@ -46,7 +41,6 @@ public class LayoutTests : EngineTest
 
 		// Wider than 1.79: the height is kept and the container grows with the width.
 		Restart();
-		Messenger.eventTable.Clear();
 		Screen.SetResolution(2048, 1024, false);
 		MakeCamera().orthographicSize = 768f;
 		container = AppState.instance.uiContainer.transform;

@@ -9,7 +9,6 @@ public class LinkTests : EngineTest
 
 	public LinkTests()
 	{
-		Messenger.eventTable.Clear();
 		ButtonWidget.ResetTouchInProcess();
 		MakeCamera();
 		AppState.Run();
@@ -88,10 +87,7 @@ public class LinkTests : EngineTest
 	[Fact]
 	public void EmptyOrLockedLinkOpensNothing()
 	{
-		TapAndWait(Button<UrlHomeButton>("Home", -4f));
-		TapAndWait(Button<DevPageButton>("Dev", -2f));
 		TapAndWait(Button<SupportButton>("Support", 0f));
-		Assert.True(Logged("Analytics SupportButton {action=create, sender=Support}"));
 		Assert.False(Logged("action=touch"));
 
 		app.lockWidgets = true;

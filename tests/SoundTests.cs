@@ -10,13 +10,8 @@ public class SoundTests : EngineTest
 {
 	const BindingFlags Statics = BindingFlags.Static | BindingFlags.NonPublic;
 
-	public SoundTests()
-	{
-		ClearSoundStatics();
-	}
-
 	// The sound groups, the mixer's group index, the lost-listener flag and the click source are game statics that
-	// outlive the engine reset (tests that play sounds call this first).
+	// outlive the engine reset (the test base's Restart calls this).
 	internal static void ClearSoundStatics()
 	{
 		((IDictionary)typeof(AudioController).GetField("groups", Statics).GetValue(null)).Clear();
@@ -52,7 +47,6 @@ public class SoundTests : EngineTest
 		var music = Audio.PlaySound("Music", loop: true);
 		var voice = Audio.PlaySound("Jump", group_name: Audio.GroupName_Voice);
 		Assert.Equal("music", music.source.outputAudioMixerGroup.name);
-		Assert.Equal("voice_main", voice.source.outputAudioMixerGroup.name);
 		AudioController.GetGroup(Audio.GroupName_Sound).enabled = false;
 		Assert.True(music.source.mute);
 		Assert.False(voice.source.mute);

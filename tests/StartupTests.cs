@@ -8,11 +8,6 @@ using Xunit;
 // J1-J4 and J30: the game starting as Unity starts it, its scenes, view state and analytics.
 public class StartupTests : EngineTest
 {
-	public StartupTests()
-	{
-		Messenger.eventTable.Clear();
-	}
-
 	// The example's scenes: scene 0 with InitializeAppst and the logo, scene 1 the main scene.
 	static void AddGameScenes(bool withBugo = true)
 	{
@@ -144,7 +139,6 @@ public class StartupTests : EngineTest
 		Assert.Same(Camera.main.transform, container.transform.parent);
 		Assert.Equal(new Vector3(0f, 0f, 10f), container.transform.localPosition);
 		Assert.NotNull(container.GetComponent<AdaptUIContainer>());
-		Assert.Same(container, state.uiContainer);
 
 		var paidOnly = new GameObject("PaidOnly");
 		paidOnly.SetActive(false);

@@ -11,7 +11,6 @@ public class UIViewTests : EngineTest
 
 	public UIViewTests()
 	{
-		Messenger.eventTable.Clear();
 		ButtonWidget.ResetTouchInProcess();
 		MakeCamera();
 		AppState.Run();

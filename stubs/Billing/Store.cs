@@ -19,7 +19,6 @@ namespace StandIn.Billing
 
 		internal static bool Paid { get; set; }
 		public static bool IsInitialized { get; private set; }
-		public static IReadOnlyList<string> Products => products;
 
 		public static void Initialize(IEnumerable<string> productIds, Action<bool> done)
 		{

@@ -1,8 +1,8 @@
 // Stand-in for PlayMaker's Fsm, FsmEvent, FsmOwnerDefault and FsmTemplate (HutongGames.PlayMaker). An Fsm runs one
 // state at a time: StandInRun(actions) enters it (OnEnter in order), each frame calls OnUpdate on unfinished actions;
 // the state ends when an action calls Fsm.Event (that event is the transition) or when all actions are finished
-// ("FINISHED"). Events from outside (SendEvent, broadcasts) are recorded and end the state only if listed in
-// GlobalTransitions. EventsSent lists every event in order; LastTransition is the event that ended the last state.
+// ("FINISHED"). Events from outside (SendEvent, broadcasts) are only recorded. EventsSent lists every event in
+// order; LastTransition is the event that ended the last state.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -13,16 +13,14 @@ namespace HutongGames.PlayMaker
 	public class Fsm
 	{
 		FsmStateAction[] state;
+		readonly PlayMakerFSM owner;
 
-		internal Fsm(PlayMakerFSM owner) { Owner = owner; }
+		internal Fsm(PlayMakerFSM owner) { this.owner = owner; }
 
-		public PlayMakerFSM Owner { get; }
-		public GameObject GameObject => Owner ? Owner.gameObject : null;
-		public string Name { get; set; } = "FSM";
+		public GameObject GameObject => owner ? owner.gameObject : null;
 		public FsmVariables Variables { get; } = new FsmVariables();
 		public List<string> EventsSent { get; } = new List<string>();
 		public string LastTransition { get; private set; }
-		public HashSet<string> GlobalTransitions { get; } = new HashSet<string>();
 		public bool StandInRunning => state != null;
 
 		public void StandInRun(params FsmStateAction[] actions)
@@ -93,24 +91,13 @@ namespace HutongGames.PlayMaker
 				Transition(fsmEvent.Name);
 		}
 
-		public void Event(string fsmEventName)
-		{
-			if (!string.IsNullOrEmpty(fsmEventName))
-				Transition(fsmEventName);
-		}
-
 		internal void StandInReceive(string eventName)
 		{
-			if (string.IsNullOrEmpty(eventName))
-				return;
-			if (GlobalTransitions.Contains(eventName))
-				Transition(eventName);
-			else
+			if (!string.IsNullOrEmpty(eventName))
 				EventsSent.Add(eventName);
 		}
 
-		public void BroadcastEvent(string fsmEventName, bool excludeSelf = false) =>
-			PlayMakerFSM.StandInBroadcast(fsmEventName, excludeSelf ? Owner : null);
+		public void BroadcastEvent(string fsmEventName) => PlayMakerFSM.BroadcastEvent(fsmEventName);
 
 		public GameObject GetOwnerDefaultTarget(FsmOwnerDefault ownerDefault)
 		{

@@ -28,17 +28,5 @@ namespace HutongGames.PlayMaker.Actions
 {
 	public abstract class ComponentAction<T> : FsmStateAction where T : Component
 	{
-		protected GameObject cachedGameObject;
-		protected T cachedComponent;
-
-		protected bool UpdateCache(GameObject go)
-		{
-			if (go != cachedGameObject || cachedComponent == null)
-			{
-				cachedGameObject = go;
-				cachedComponent = go != null ? go.GetComponent<T>() : null;
-			}
-			return cachedComponent != null;
-		}
 	}
 }

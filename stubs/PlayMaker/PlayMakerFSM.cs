@@ -10,7 +10,6 @@ public class PlayMakerFSM : MonoBehaviour
 	Fsm fsm;
 
 	public Fsm Fsm => fsm ??= new Fsm(this);
-	public string FsmName { get => Fsm.Name; set => Fsm.Name = value; }
 	public FsmVariables FsmVariables => Fsm.Variables;
 	public FsmTemplate FsmTemplate { get; private set; }
 
@@ -26,14 +25,12 @@ public class PlayMakerFSM : MonoBehaviour
 		Fsm.StandInStop();
 	}
 
-	public static void BroadcastEvent(string fsmEventName) => StandInBroadcast(fsmEventName, null);
-
-	internal static void StandInBroadcast(string eventName, PlayMakerFSM except)
+	public static void BroadcastEvent(string fsmEventName)
 	{
-		Debug.Log("PlayMaker event " + eventName);
+		Debug.Log("PlayMaker event " + fsmEventName);
 		foreach (var f in live.ToArray())
-			if (f != except && f)
-				f.Fsm.StandInReceive(eventName);
+			if (f)
+				f.Fsm.StandInReceive(fsmEventName);
 	}
 
 	internal static void StandInReset() => live.Clear();

@@ -1,5 +1,5 @@
 // Stand-in driver (no Unity counterpart): resets the engine between runs, steps frames, registers scenes (the build
-// settings), collects the log and feeds Input, the screen size and application pause to the game.
+// settings), collects the log and feeds Input to the game.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -52,13 +52,5 @@ namespace StandIn
 		public static void SetTouches(params Touch[] touches) => Input.StandInSetTouches(touches);
 		public static void SetKey(KeyCode key, bool down) => Input.StandInSetKey(key, down);
 		public static void SetAxis(string axisName, float value) => Input.StandInSetAxis(axisName, value);
-		public static void SetScreenSize(int width, int height) => Screen.SetResolution(width, height, true);
-
-		// The app goes to the background (true) or comes back (false): OnApplicationPause(bool) on every active script.
-		public static void Pause(bool paused)
-		{
-			foreach (var m in StandInLoop.Snapshot<MonoBehaviour>())
-				if (!m.destroyed && m.awoken && m.gameObject.activeInHierarchy) StandInLoop.Send(m, "OnApplicationPause", paused, true);
-		}
 	}
 }

@@ -4,7 +4,7 @@ using UnityEngine.UI;
 
 namespace TMPro {
 	public abstract class TMP_Text : MaskableGraphic {
-		[SerializeField] protected string m_text = "";
+		[SerializeField] string m_text = "";
 		public virtual string text {
 			get => m_text;
 			set { if (m_text == value) return; m_text = value; SetVerticesDirty(); }

@@ -20,19 +20,15 @@ namespace UnityEngine {
 	}
 
 	public sealed class Animation : Behaviour, IEnumerable {
-		// Serialized like Unity's: the default clip, the clip list, whether the default clip plays when enabled.
+		// The default clip (serialized like Unity's); it plays when the component is enabled.
 		public AnimationClip clip;
-		public AnimationClip[] clips = new AnimationClip[0];
-		public bool playAutomatically = true;
-		public WrapMode wrapMode;
 		List<AnimationState> built;
 
 		List<AnimationState> states {
 			get {
 				if (built != null) return built;
 				built = new List<AnimationState>();
-				foreach (var c in clips) if (c != null) Add(c, c.name);
-				if (clip != null && this[clip.name] == null) Add(clip, clip.name);
+				if (clip != null) Add(clip, clip.name);
 				return built;
 			}
 		}
@@ -68,12 +64,9 @@ namespace UnityEngine {
 		// Poses the states' current times; the stand-in animates no properties, so nothing changes.
 		public void Sample() { }
 
-		WrapMode Mode(AnimationState s) {
-			var m = s.wrapMode != WrapMode.Default ? s.wrapMode : wrapMode;
-			return m == WrapMode.Default ? WrapMode.Once : m;
-		}
+		static WrapMode Mode(AnimationState s) => s.wrapMode == WrapMode.Default ? WrapMode.Once : s.wrapMode;
 
-		void OnEnable() { if (playAutomatically && clip != null) Play(clip.name); }
+		void OnEnable() { if (clip != null) Play(clip.name); }
 		void OnDisable() => Stop();
 
 		internal override void StandInTick() {

@@ -12,6 +12,5 @@ namespace UnityEngine {
 		public string stringParameter = "";
 		public float floatParameter;
 		public int intParameter;
-		public Object objectReferenceParameter;
 	}
 }

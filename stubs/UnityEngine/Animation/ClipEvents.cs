@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
-using Object = UnityEngine.Object;
 
 namespace StandIn {
 	internal static class ClipEvents {
@@ -70,7 +69,6 @@ namespace StandIn {
 			if (t == typeof(int)) return e.intParameter;
 			if (t.IsEnum) return Enum.ToObject(t, e.intParameter);
 			if (t == typeof(string)) return e.stringParameter;
-			if (typeof(Object).IsAssignableFrom(t)) return t.IsInstanceOfType(e.objectReferenceParameter) ? e.objectReferenceParameter : null;
 			return null;
 		}
 	}

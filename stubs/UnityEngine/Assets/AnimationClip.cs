@@ -6,8 +6,6 @@ namespace UnityEngine {
 		AnimationEvent[] clipEvents = new AnimationEvent[0];
 		public float length { get; internal set; }
 		public WrapMode wrapMode { get; set; }
-		public float frameRate { get; set; } = 60f;
-		public bool legacy { get; set; }
 		public AnimationEvent[] events { get => clipEvents; set => clipEvents = value ?? new AnimationEvent[0]; }
 	}
 }

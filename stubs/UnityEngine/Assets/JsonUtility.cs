@@ -6,22 +6,20 @@ using StandIn;
 
 namespace UnityEngine {
 	public static class JsonUtility {
-		public static string ToJson(object obj) => ToJson(obj, false);
-		public static string ToJson(object obj, bool prettyPrint) => obj == null ? "" : Serializer.Write(obj, prettyPrint);
+		public static string ToJson(object obj) => obj == null ? "" : Serializer.Write(obj);
 
-		public static T FromJson<T>(string json) => (T)FromJson(json, typeof(T));
-		public static object FromJson(string json, Type type) {
-			if (typeof(Object).IsAssignableFrom(type)) throw new ArgumentException("Cannot deserialize JSON to new instances of type '" + type.Name + ".'");
-			if (string.IsNullOrEmpty(json)) return type.IsValueType ? Activator.CreateInstance(type) : null;
-			var obj = Serializer.Create(type);
+		public static T FromJson<T>(string json) {
+			if (typeof(Object).IsAssignableFrom(typeof(T))) throw new ArgumentException("Cannot deserialize JSON to new instances of type '" + typeof(T).Name + ".'");
+			if (string.IsNullOrEmpty(json)) return default;
+			var obj = Serializer.Create(typeof(T));
 			FromJsonOverwrite(json, obj);
-			return obj;
+			return (T)obj;
 		}
 
 		public static void FromJsonOverwrite(string json, object objectToOverwrite) {
 			if (objectToOverwrite == null) throw new ArgumentNullException(nameof(objectToOverwrite));
 			if (string.IsNullOrEmpty(json)) return;
-			try { Serializer.Populate(objectToOverwrite, json, false); }
+			try { Serializer.Populate(objectToOverwrite, json); }
 			catch (JsonException ex) { throw new ArgumentException("JSON parse error: " + ex.Message, ex); }
 		}
 	}

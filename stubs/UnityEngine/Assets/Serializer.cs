@@ -35,9 +35,9 @@ namespace StandIn {
 		static readonly HashSet<string> coreBases = new HashSet<string> { "Object", "Component", "Behaviour", "MonoBehaviour", "ScriptableObject" };
 
 		// Fills target's members from a JSON object text. Refs ("$ref") resolve against ctx.Root once all is read.
-		internal static void Populate(object target, string json, bool assetMode) {
+		internal static void Populate(object target, string json) {
 			using (var doc = JsonDocument.Parse(json, Options)) {
-				var ctx = new SerializerContext { AssetMode = assetMode };
+				var ctx = new SerializerContext();
 				PopulateObject(target, doc.RootElement, ctx);
 				ctx.ResolvePending();
 			}
@@ -259,9 +259,9 @@ namespace StandIn {
 		}
 
 		// JsonUtility.ToJson: Unity's serialized fields; enums as numbers; object references as {"instanceID":n}.
-		internal static string Write(object obj, bool pretty) {
+		internal static string Write(object obj) {
 			var stream = new MemoryStream();
-			using (var w = new Utf8JsonWriter(stream, new JsonWriterOptions { Indented = pretty })) WriteBody(w, obj);
+			using (var w = new Utf8JsonWriter(stream)) WriteBody(w, obj);
 			return Encoding.UTF8.GetString(stream.ToArray());
 		}
 

@@ -36,8 +36,7 @@ namespace UnityEngine {
 		public Color GetPixel(int x, int y) {
 			var p = Pixels;
 			if (p.Length == 0) return new Color(0, 0, 0, 0);
-			var c = p[(((y % h) + h) % h) * w + ((x % w) + w) % w];
-			return new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
+			return p[(((y % h) + h) % h) * w + ((x % w) + w) % w];
 		}
 
 		public Color GetPixelBilinear(float u, float v) {
@@ -83,17 +82,13 @@ namespace UnityEngine {
 	}
 
 	public sealed class Sprite : Object {
+		// pivot is normalised (0..1 of the rect); bounds are in units of pixelsPerUnit around it.
 		internal Sprite(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) {
 			this.texture = texture;
-			this.rect = rect;
-			this.pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height);
-			this.pixelsPerUnit = pixelsPerUnit;
+			bounds = new Bounds(new Vector3((0.5f - pivot.x) * rect.width / pixelsPerUnit, (0.5f - pivot.y) * rect.height / pixelsPerUnit, 0),
+				new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0));
 		}
 		public Texture2D texture { get; }
-		public Rect rect { get; }
-		public Vector2 pivot { get; }
-		public float pixelsPerUnit { get; }
-		public Bounds bounds => new Bounds(new Vector3((rect.width * 0.5f - pivot.x) / pixelsPerUnit, (rect.height * 0.5f - pivot.y) / pixelsPerUnit, 0),
-			new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0));
+		public Bounds bounds { get; }
 	}
 }

@@ -14,7 +14,7 @@ namespace UnityEngine.Audio {
 		public AudioMixerGroup[] FindMatchingGroups(string subPath) {
 			if (made == null) {
 				made = new List<(string, AudioMixerGroup)>();
-				foreach (var path in groups) made.Add((path, new AudioMixerGroup { name = path.Substring(path.LastIndexOf('/') + 1), audioMixer = this }));
+				foreach (var path in groups) made.Add((path, new AudioMixerGroup { name = path.Substring(path.LastIndexOf('/') + 1) }));
 			}
 			return made.FindAll(g => g.path.Contains(subPath ?? "")).ConvertAll(g => g.group).ToArray();
 		}
@@ -34,7 +34,5 @@ namespace UnityEngine.Audio {
 		public bool ClearFloat(string name) => exposedParameters.ContainsKey(name) && (overrides.Remove(name) || true);
 	}
 
-	public class AudioMixerGroup : Object {
-		public AudioMixer audioMixer { get; internal set; }
-	}
+	public class AudioMixerGroup : Object { }
 }

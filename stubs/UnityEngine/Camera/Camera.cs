@@ -5,9 +5,9 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
+	public enum CameraClearFlags { Skybox = 1, SolidColor = 2 }
 
-	public enum CameraType { Game = 1, SceneView = 2, Preview = 4, VR = 8, Reflection = 16 }
+	public enum CameraType { Game = 1 }
 
 	public class Camera : Behaviour
 	{
@@ -23,7 +23,6 @@ namespace UnityEngine
 		public Rect rect = new Rect(0f, 0f, 1f, 1f);
 		public RenderTexture targetTexture;
 		public CameraType cameraType = CameraType.Game;
-		float aspectSet;
 
 		public static Camera current { get; internal set; }
 
@@ -77,12 +76,14 @@ namespace UnityEngine
 
 		public float aspect
 		{
-			get { return aspectSet > 0f ? aspectSet : pixelRect.width / pixelRect.height; }
-			set { aspectSet = value; }
+			get { return pixelRect.width / pixelRect.height; }
 		}
 
+		// Nothing is drawn, so rendering leaves the target texture cleared to the background colour.
 		public void Render()
 		{
+			if (targetTexture)
+				Array.Fill(targetTexture.StandInPixels, (Color32)backgroundColor);
 		}
 
 		Matrix4x4 CameraToWorld
@@ -95,7 +96,7 @@ namespace UnityEngine
 			return orthographic ? orthographicSize : z * MathF.Tan(fieldOfView * MathF.PI / 360f);
 		}
 
-		public Vector3 WorldToViewportPoint(Vector3 position)
+		Vector3 WorldToViewportPoint(Vector3 position)
 		{
 			Vector3 l = CameraToWorld.inverse.MultiplyPoint3x4(position);
 			float h = HalfHeight(l.z);
@@ -113,13 +114,13 @@ namespace UnityEngine
 			return CameraToWorld.MultiplyPoint3x4(ViewportToLocal(position));
 		}
 
-		public Vector3 ViewportToScreenPoint(Vector3 position)
+		Vector3 ViewportToScreenPoint(Vector3 position)
 		{
 			Rect r = pixelRect;
 			return new Vector3(r.x + position.x * r.width, r.y + position.y * r.height, position.z);
 		}
 
-		public Vector3 ScreenToViewportPoint(Vector3 position)
+		Vector3 ScreenToViewportPoint(Vector3 position)
 		{
 			Rect r = pixelRect;
 			return new Vector3((position.x - r.x) / r.width, (position.y - r.y) / r.height, position.z);
@@ -135,7 +136,7 @@ namespace UnityEngine
 			return ViewportToWorldPoint(ScreenToViewportPoint(position));
 		}
 
-		public Ray ViewportPointToRay(Vector3 position)
+		Ray ViewportPointToRay(Vector3 position)
 		{
 			Matrix4x4 m = CameraToWorld;
 			Vector3 near = ViewportToLocal(new Vector3(position.x, position.y, nearClipPlane));

@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.YieldInstruction, Coroutine, WaitForSeconds, WaitForEndOfFrame and AsyncOperation: what a
 // coroutine may yield; the frame loop (StandInLoop) resumes it.
-using System;
 using System.Collections;
 
 namespace UnityEngine
@@ -30,14 +29,11 @@ namespace UnityEngine
 	{
 		public bool isDone { get; private set; }
 		public float progress { get; internal set; }
-		public bool allowSceneActivation { get; set; } = true;
-		public event Action<AsyncOperation> completed;
 
 		internal void StandInComplete()
 		{
 			isDone = true;
 			progress = 1f;
-			completed?.Invoke(this);
 		}
 	}
 }

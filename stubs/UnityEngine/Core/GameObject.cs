@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.GameObject and SendMessageOptions: components, active state, tag, layer, scene, Find by
-// name or path, tags, SendMessage/BroadcastMessage; prefab templates (outside the scene) for the asset loader.
+// Stand-in for UnityEngine.GameObject and SendMessageOptions: components, active state, tag, layer, Find by
+// name or path, tags, SendMessage; prefab templates (outside the scene) for the asset loader.
 using System;
 using System.Collections.Generic;
 using UnityEngine.SceneManagement;
@@ -16,7 +16,6 @@ namespace UnityEngine
 		internal int sceneHandle;
 		bool activeFlag = true;
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name)
 		{
 			this.name = name;
@@ -36,17 +35,11 @@ namespace UnityEngine
 			var g = new GameObject(name) { template = true, live = false, sceneHandle = 0 };
 			return g;
 		}
-		internal bool StandInIsTemplate
-		{
-			get { return tf.root.go.template; }
-			set { template = value; StandInLoop.Refresh(this); }
-		}
 
 		public Transform transform => tf;
 		public GameObject gameObject => this;
 		public string tag { get; set; } = "Untagged";
 		public int layer { get; set; }
-		public Scene scene => new Scene(tf.root.go.sceneHandle);
 		public bool activeSelf => activeFlag;
 		public bool activeInHierarchy => !destroyed && activeFlag && ((object)tf.parentT == null ? !template : tf.parentT.go.activeInHierarchy);
 
@@ -57,14 +50,12 @@ namespace UnityEngine
 			StandInLoop.Refresh(this);
 		}
 
-		public bool CompareTag(string tag) => this.tag == tag;
 
 		public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 		public Component AddComponent(Type componentType)
 		{
 			foreach (RequireComponent r in componentType.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (var t in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
-					if (t != null && !t.IsAbstract && typeof(Component).IsAssignableFrom(t) && GetComponent(t) == null) AddComponent(t);
+				if (r.m_Type0 != null && !r.m_Type0.IsAbstract && typeof(Component).IsAssignableFrom(r.m_Type0) && GetComponent(r.m_Type0) == null) AddComponent(r.m_Type0);
 			return AddComponentRaw(componentType);
 		}
 
@@ -94,7 +85,6 @@ namespace UnityEngine
 			return null;
 		}
 		public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
-		public Component[] GetComponents(Type type) => Collect(type, 0, true, false).ToArray();
 		public T[] GetComponents<T>() => Cast<T>(Collect(typeof(T), 0, true, false));
 		public Component GetComponentInChildren(Type type, bool includeInactive = false) => First(Collect(type, 1, includeInactive, true));
 		public T GetComponentInChildren<T>(bool includeInactive = false) => (T)(object)GetComponentInChildren(typeof(T), includeInactive);
@@ -128,13 +118,6 @@ namespace UnityEngine
 			if (!Deliver(methodName, value) && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
-		public void BroadcastMessage(string methodName, SendMessageOptions options) => BroadcastMessage(methodName, null, options);
-		public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			bool any = false;
-			foreach (var c in Collect(typeof(Transform), 1, false, false)) any |= c.go.Deliver(methodName, parameter);
-			if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
-		}
 
 		bool Deliver(string methodName, object value)
 		{
@@ -163,12 +146,6 @@ namespace UnityEngine
 		{
 			foreach (var o in all.Values) if (o is GameObject g && g.live && g.tag == tag) return g;
 			return null;
-		}
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			var r = new List<GameObject>();
-			foreach (var o in all.Values) if (o is GameObject g && g.live && g.tag == tag) r.Add(g);
-			return r.ToArray();
 		}
 	}
 }

@@ -8,7 +8,6 @@ namespace UnityEngine
 
 		public int value { get { return m_Mask; } set { m_Mask = value; } }
 
-		public static implicit operator int(LayerMask mask) => mask.m_Mask;
 		public static implicit operator LayerMask(int intVal) => new LayerMask { m_Mask = intVal };
 
 		public static int NameToLayer(string layerName) => layerName == null ? -1 : System.Array.IndexOf(names, layerName);

@@ -63,14 +63,8 @@ namespace UnityEngine
 		}
 
 		public static Object Instantiate(Object original) => StandInClone.Clone(original, null, true, false, default, default);
-		public static Object Instantiate(Object original, Transform parent) => Instantiate(original, parent, false);
-		public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) => StandInClone.Clone(original, parent, instantiateInWorldSpace, false, default, default);
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => StandInClone.Clone(original, null, true, true, position, rotation);
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) => StandInClone.Clone(original, parent, true, true, position, rotation);
 		public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
-		public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Instantiate((Object)original, parent, false);
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Instantiate((Object)original, position, rotation);
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Instantiate((Object)original, position, rotation, parent);
 
 		// Objects in the scene: active GameObjects (not prefab templates) and their components, plus loaded non-scene objects.
 		internal static bool InScene(Object o) => o is GameObject g ? g.live : o is Component c ? (object)c.go != null && c.go.live : !o.destroyed;

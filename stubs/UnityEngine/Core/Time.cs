@@ -9,7 +9,6 @@ namespace UnityEngine
 
 		public static float time => (float)now;
 		public static float deltaTime => (float)Frame * timeScale;
-		public static float unscaledTime => (float)unscaled;
 		public static float unscaledDeltaTime => (float)Frame;
 		public static float realtimeSinceStartup => (float)unscaled;
 		public static int frameCount => frames;

@@ -45,16 +45,8 @@ namespace UnityEngine
 			}
 		}
 		public Matrix4x4 worldToLocalMatrix => localToWorldMatrix.inverse;
-		public Vector3 right => rotation * Vector3.right;
-		public Vector3 up => rotation * Vector3.up;
 		public Vector3 forward => rotation * Vector3.forward;
 
-		public Vector3 TransformPoint(Vector3 position) => localToWorldMatrix.MultiplyPoint3x4(position);
-		public Vector3 InverseTransformPoint(Vector3 position) => worldToLocalMatrix.MultiplyPoint3x4(position);
-		public Vector3 TransformDirection(Vector3 direction) => rotation * direction;
-		public Vector3 InverseTransformDirection(Vector3 direction) => Quaternion.Inverse(rotation) * direction;
-		public Vector3 TransformVector(Vector3 vector) => localToWorldMatrix.MultiplyVector(vector);
-		public Vector3 InverseTransformVector(Vector3 vector) => worldToLocalMatrix.MultiplyVector(vector);
 
 		public Transform parent { get { return parentT; } set { SetParent(value, true); } }
 		public Transform root { get { var t = this; while ((object)t.parentT != null) t = t.parentT; return t; } }

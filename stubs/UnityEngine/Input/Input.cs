@@ -74,27 +74,11 @@ namespace UnityEngine
 			get { var res = new Touch[touchCount]; Array.Copy(touchList, res, res.Length); return res; }
 		}
 
-		static bool Key(KeyCode key, HashSet<KeyCode> set, Func<int, bool> mouseButton)
-		{
-			if (reset)
-				return false;
-			if (key >= KeyCode.Mouse0 && key <= KeyCode.Mouse2)
-				return mouseButton(key - KeyCode.Mouse0);
-			return set.Contains(key);
-		}
-
-		public static bool GetKey(KeyCode key) { return Key(key, keys, GetMouseButton); }
-		public static bool GetKeyDown(KeyCode key) { return Key(key, keysDown, GetMouseButtonDown); }
-		public static bool GetKeyUp(KeyCode key) { return Key(key, keysUp, GetMouseButtonUp); }
+		public static bool GetKeyUp(KeyCode key) { return !reset && keysUp.Contains(key); }
 
 		public static bool anyKey
 		{
 			get { return !reset && (keys.Count > 0 || GetMouseButton(0) || GetMouseButton(1) || GetMouseButton(2)); }
-		}
-
-		public static bool anyKeyDown
-		{
-			get { return !reset && (keysDown.Count > 0 || GetMouseButtonDown(0) || GetMouseButtonDown(1) || GetMouseButtonDown(2)); }
 		}
 
 		static bool AnyKey(string axis, HashSet<KeyCode> set, int side)
@@ -193,7 +177,6 @@ namespace UnityEngine
 					continue;
 				var s = t;
 				s.phase = TouchPhase.Stationary;
-				s.deltaPosition = Vector2.zero;
 				next.Add(s);
 			}
 			touchList = next.ToArray();

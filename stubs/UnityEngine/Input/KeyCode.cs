@@ -3,7 +3,6 @@ namespace UnityEngine
 {
 	public enum KeyCode
 	{
-		None = 0,
 		Return = 13,
 		Escape = 27,
 		Space = 32,
@@ -12,8 +11,5 @@ namespace UnityEngine
 		DownArrow = 274,
 		RightArrow = 275,
 		LeftArrow = 276,
-		Mouse0 = 323,
-		Mouse1 = 324,
-		Mouse2 = 325,
 	}
 }

@@ -6,7 +6,6 @@ namespace UnityEngine {
 	public struct Keyframe {
 		public float time, value, inTangent, outTangent;
 
-		public Keyframe(float time, float value) { this.time = time; this.value = value; inTangent = 0f; outTangent = 0f; }
 		public Keyframe(float time, float value, float inTangent, float outTangent) { this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent; }
 	}
 
@@ -15,7 +14,6 @@ namespace UnityEngine {
 		// Unity exposes keys as a property; a public field here lets the stand-in serializer and Instantiate copy it.
 		public Keyframe[] keys;
 
-		public AnimationCurve() { keys = new Keyframe[0]; }
 		public AnimationCurve(params Keyframe[] keys) {
 			this.keys = keys == null ? new Keyframe[0] : (Keyframe[])keys.Clone();
 			Array.Sort(this.keys, (a, b) => a.time.CompareTo(b.time));

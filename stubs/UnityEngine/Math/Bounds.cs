@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Bounds and Ray: axis-aligned boxes (grow, contain, intersect, slab ray test) and rays.
+// Stand-in for UnityEngine.Bounds and Ray: axis-aligned boxes (grow, slab ray test) and rays.
 using System;
 
 namespace UnityEngine {
@@ -19,18 +19,6 @@ namespace UnityEngine {
 
 		public void Encapsulate(Vector3 point) { SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point)); }
 		public void Encapsulate(Bounds bounds) { Encapsulate(bounds.center - bounds.extents); Encapsulate(bounds.center + bounds.extents); }
-		public void Expand(float amount) { extents += new Vector3(amount, amount, amount) * 0.5f; }
-		public void Expand(Vector3 amount) { extents += amount * 0.5f; }
-
-		public bool Contains(Vector3 point) {
-			Vector3 lo = min, hi = max;
-			return point.x >= lo.x && point.x <= hi.x && point.y >= lo.y && point.y <= hi.y && point.z >= lo.z && point.z <= hi.z;
-		}
-
-		public bool Intersects(Bounds b) {
-			Vector3 lo = min, hi = max, blo = b.min, bhi = b.max;
-			return lo.x <= bhi.x && hi.x >= blo.x && lo.y <= bhi.y && hi.y >= blo.y && lo.z <= bhi.z && hi.z >= blo.z;
-		}
 
 		public bool IntersectRay(Ray ray) => IntersectRay(ray, out float d);
 
@@ -53,8 +41,6 @@ namespace UnityEngine {
 			return true;
 		}
 
-		public static bool operator ==(Bounds a, Bounds b) => a.center == b.center && a.extents == b.extents;
-		public static bool operator !=(Bounds a, Bounds b) => !(a == b);
 
 		public bool Equals(Bounds other) => center.Equals(other.center) && extents.Equals(other.extents);
 		public override bool Equals(object other) => other is Bounds b && Equals(b);
@@ -70,7 +56,6 @@ namespace UnityEngine {
 		public Vector3 origin { get { return m_Origin; } set { m_Origin = value; } }
 		public Vector3 direction { get { return m_Direction; } set { m_Direction = value.normalized; } }
 
-		public Vector3 GetPoint(float distance) => m_Origin + m_Direction * distance;
 
 		public override string ToString() => "Origin: " + m_Origin.ToString() + ", Dir: " + m_Direction.ToString();
 	}

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Matrix4x4: column-vector 4x4 matrices (TRS, inverse, point/vector transforms, GL-style projections).
+// Stand-in for UnityEngine.Matrix4x4: column-vector 4x4 matrices (TRS, inverse, point/vector transforms).
 using System;
 
 namespace UnityEngine {
@@ -52,33 +52,7 @@ namespace UnityEngine {
 			return m;
 		}
 
-		public void SetTRS(Vector3 pos, Quaternion q, Vector3 s) { this = TRS(pos, q, s); }
 		public static Matrix4x4 Scale(Vector3 s) => new Matrix4x4 { m00 = s.x, m11 = s.y, m22 = s.z, m33 = 1f };
-
-		public static Matrix4x4 Ortho(float left, float right, float bottom, float top, float zNear, float zFar) {
-			Matrix4x4 m = identity;
-			m.m00 = 2f / (right - left); m.m03 = -(right + left) / (right - left);
-			m.m11 = 2f / (top - bottom); m.m13 = -(top + bottom) / (top - bottom);
-			m.m22 = -2f / (zFar - zNear); m.m23 = -(zFar + zNear) / (zFar - zNear);
-			return m;
-		}
-
-		public static Matrix4x4 Perspective(float fov, float aspect, float zNear, float zFar) {
-			float f = 1f / (float)Math.Tan(fov * Mathf.Deg2Rad * 0.5f);
-			Matrix4x4 m = zero;
-			m.m00 = f / aspect; m.m11 = f;
-			m.m22 = (zFar + zNear) / (zNear - zFar); m.m23 = 2f * zFar * zNear / (zNear - zFar);
-			m.m32 = -1f;
-			return m;
-		}
-
-		public Matrix4x4 transpose {
-			get {
-				Matrix4x4 t = this;
-				for (int r = 0; r < 4; r++) for (int c = 0; c < 4; c++) t[r, c] = this[c, r];
-				return t;
-			}
-		}
 
 		public Matrix4x4 inverse {
 			get {
@@ -120,12 +94,6 @@ namespace UnityEngine {
 					m[r, c] = a[r, 0] * b[0, c] + a[r, 1] * b[1, c] + a[r, 2] * b[2, c] + a[r, 3] * b[3, c];
 			return m;
 		}
-
-		public static Vector4 operator *(Matrix4x4 m, Vector4 v) => new Vector4(
-			m.m00 * v.x + m.m01 * v.y + m.m02 * v.z + m.m03 * v.w,
-			m.m10 * v.x + m.m11 * v.y + m.m12 * v.z + m.m13 * v.w,
-			m.m20 * v.x + m.m21 * v.y + m.m22 * v.z + m.m23 * v.w,
-			m.m30 * v.x + m.m31 * v.y + m.m32 * v.z + m.m33 * v.w);
 
 		public override string ToString() {
 			string s = "";

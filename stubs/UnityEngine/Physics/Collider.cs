@@ -7,7 +7,6 @@ namespace UnityEngine
 	public class Collider : Component
 	{
 		public bool enabled = true;
-		public bool isTrigger;
 
 		public Bounds bounds
 		{
@@ -63,7 +62,6 @@ namespace UnityEngine
 				return false;
 			hitInfo.collider = this;
 			hitInfo.distance = d;
-			hitInfo.point = ray.origin + ray.direction * d;
 			hitInfo.textureCoord = uv;
 			return true;
 		}

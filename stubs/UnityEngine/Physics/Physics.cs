@@ -8,7 +8,6 @@ namespace UnityEngine
 	public struct RaycastHit
 	{
 		public Collider collider { get; internal set; }
-		public Vector3 point;
 		public float distance;
 		public Vector2 textureCoord;
 
@@ -21,27 +20,19 @@ namespace UnityEngine
 	public struct RaycastHit2D
 	{
 		public Collider2D collider { get; internal set; }
-		public Vector2 point;
 		public float distance;
 
 		public Transform transform
 		{
 			get { return collider ? collider.transform : null; }
 		}
-
-		public static implicit operator bool(RaycastHit2D hit)
-		{
-			return hit.collider;
-		}
 	}
 
 	public static class Physics
 	{
-		public const int IgnoreRaycastLayer = 4;
 		public const int DefaultRaycastLayers = -5;
-		public const int AllLayers = -1;
 
-		public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
+		static RaycastHit[] RaycastAll(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
 		{
 			var hits = new List<RaycastHit>();
 			RaycastHit hit;
@@ -57,19 +48,11 @@ namespace UnityEngine
 			hitInfo = hits.Length > 0 ? hits[0] : default(RaycastHit);
 			return hits.Length > 0;
 		}
-
-		public static bool Raycast(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-		{
-			RaycastHit hit;
-			return Raycast(ray, out hit, maxDistance, layerMask);
-		}
 	}
 
 	public static class Physics2D
 	{
-		public const int IgnoreRaycastLayer = 4;
 		public const int DefaultRaycastLayers = -5;
-		public const int AllLayers = -1;
 
 		static IEnumerable<Collider2D> Colliders(int layerMask)
 		{
@@ -77,7 +60,7 @@ namespace UnityEngine
 		}
 
 		// Each 2D collider lies in the plane z = its transform's z; hits sorted by distance along the ray.
-		public static RaycastHit2D[] GetRayIntersectionAll(Ray ray, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
+		static RaycastHit2D[] GetRayIntersectionAll(Ray ray, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
 		{
 			var hits = new List<RaycastHit2D>();
 			Vector3 dir = ray.direction.normalized;
@@ -87,7 +70,7 @@ namespace UnityEngine
 					float t = (c.transform.position.z - ray.origin.z) / dir.z;
 					Vector3 p = ray.origin + dir * t;
 					if (t >= 0f && t <= distance && c.OverlapPoint(p))
-						hits.Add(new RaycastHit2D { collider = c, point = p, distance = t });
+						hits.Add(new RaycastHit2D { collider = c, distance = t });
 				}
 			return hits.OrderBy(h => h.distance).ToArray();
 		}
@@ -96,11 +79,6 @@ namespace UnityEngine
 		{
 			RaycastHit2D[] hits = GetRayIntersectionAll(ray, distance, layerMask);
 			return hits.Length > 0 ? hits[0] : default(RaycastHit2D);
-		}
-
-		public static Collider2D OverlapPoint(Vector2 point, int layerMask = DefaultRaycastLayers)
-		{
-			return Colliders(layerMask).FirstOrDefault(c => c.OverlapPoint(point));
 		}
 	}
 }

@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.Light: the light's settings (nothing is lit).
 namespace UnityEngine {
-	public enum LightType { Spot = 0, Directional = 1, Point = 2, Area = 3 }
+	public enum LightType { Spot = 0, Point = 2 }
 
 	public sealed class Light : Behaviour {
 		[SerializeField] LightType m_Type = LightType.Point;

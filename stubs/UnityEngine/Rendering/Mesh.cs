@@ -15,7 +15,7 @@ namespace UnityEngine {
 		public Vector3[] vertices { get => Copy(m_Vertices); set => m_Vertices = Copy(value); }
 		public Vector2[] uv { get => Copy(m_UV); set => m_UV = Copy(value); }
 		public Color32[] colors32 { get => Copy(m_Colors); set => m_Colors = Copy(value); }
-		public int vertexCount => m_Vertices == null ? 0 : m_Vertices.Length;
+		int vertexCount => m_Vertices == null ? 0 : m_Vertices.Length;
 
 		// Like Unity, assigning triangles checks the indices and recalculates the bounds.
 		public int[] triangles {
@@ -40,7 +40,7 @@ namespace UnityEngine {
 
 		public Bounds bounds {
 			get { if (!m_BoundsValid) RecalculateBounds(); return m_Bounds; }
-			set { m_Bounds = value; m_BoundsValid = true; }
+			private set { m_Bounds = value; m_BoundsValid = true; }
 		}
 
 		public void RecalculateBounds() {

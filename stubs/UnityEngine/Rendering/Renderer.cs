@@ -4,12 +4,12 @@ using System;
 using UnityEngine.Rendering;
 
 namespace UnityEngine.Rendering {
-	public enum ShadowCastingMode { Off, On, TwoSided, ShadowsOnly }
-	public enum LightProbeUsage { Off = 0, BlendProbes = 1, UseProxyVolume = 2, CustomProvided = 4 }
+	public enum ShadowCastingMode { On = 1 }
+	public enum LightProbeUsage { BlendProbes = 1 }
 }
 
 namespace UnityEngine {
-	public enum SkinQuality { Auto = 0, Bone1 = 1, Bone2 = 2, Bone4 = 4 }
+	public enum SkinQuality { Auto = 0 }
 
 	public class Renderer : Component {
 		[SerializeField] bool m_Enabled = true;
@@ -30,10 +30,6 @@ namespace UnityEngine {
 				m_Materials[0] = value;
 			}
 		}
-		public Material[] sharedMaterials {
-			get => m_Materials == null ? new Material[0] : (Material[])m_Materials.Clone();
-			set => m_Materials = value == null ? new Material[0] : (Material[])value.Clone();
-		}
 
 		// Reading .material gives this renderer its own copy ("<name> (Instance)") unless it already made one.
 		Material Instance(int i) {
@@ -45,14 +41,6 @@ namespace UnityEngine {
 		public Material material {
 			get => m_Materials != null && m_Materials.Length > 0 ? Instance(0) : null;
 			set => sharedMaterial = value;
-		}
-		public Material[] materials {
-			get {
-				var r = sharedMaterials;
-				for (int i = 0; i < r.Length; i++) r[i] = Instance(i);
-				return r;
-			}
-			set => sharedMaterials = value;
 		}
 
 		// Unity sends OnWillRenderObject for each camera that renders the object; the stand-in does not cull, so each frame every
@@ -111,10 +99,8 @@ namespace UnityEngine {
 
 	public sealed class SpriteRenderer : Renderer {
 		[SerializeField] Sprite m_Sprite;
-		[SerializeField] Color m_Color = Color.white;
 
 		public Sprite sprite { get => m_Sprite; set => m_Sprite = value; }
-		public Color color { get => m_Color; set => m_Color = value; }
 
 		internal override bool StandInLocalBounds(out Bounds b) {
 			b = m_Sprite ? m_Sprite.bounds : default;

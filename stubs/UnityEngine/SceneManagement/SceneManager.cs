@@ -15,8 +15,6 @@ namespace UnityEngine.SceneManagement
 
 		public string name => SceneManager.Info(handle).name;
 		public int buildIndex => SceneManager.Info(handle).index;
-		public bool isLoaded => SceneManager.loaded.Contains(handle);
-		public bool IsValid() => handle != 0;
 
 		public GameObject[] GetRootGameObjects()
 		{
@@ -32,7 +30,6 @@ namespace UnityEngine.SceneManagement
 		internal const int DontDestroyHandle = -1;
 		static readonly List<(string name, Action build)> scenes = new List<(string, Action)>();
 		static readonly Dictionary<int, (string name, int index)> infos = new Dictionary<int, (string, int)>();
-		internal static readonly HashSet<int> loaded = new HashSet<int>();
 		static readonly List<(int index, LoadSceneMode mode)> pending = new List<(int, LoadSceneMode)>();
 		static int active, lastHandle, building;
 		static bool anyLoaded;
@@ -45,12 +42,9 @@ namespace UnityEngine.SceneManagement
 		{
 			scenes.Clear();
 			infos.Clear();
-			loaded.Clear();
 			pending.Clear();
 			infos[DontDestroyHandle] = ("DontDestroyOnLoad", -1);
 			infos[active = lastHandle = 1] = ("", -1);
-			loaded.Add(DontDestroyHandle);
-			loaded.Add(active);
 			building = 0;
 			anyLoaded = false;
 			sceneLoaded = null;
@@ -92,16 +86,12 @@ namespace UnityEngine.SceneManagement
 			{
 				foreach (var o in new List<Object>(Object.all.Values))
 					if (o is GameObject g && (object)g.tf.parentT == null && !g.template && g.sceneHandle != DontDestroyHandle) StandInLoop.DestroyNow(g);
-				loaded.Clear();
-				loaded.Add(DontDestroyHandle);
 			}
 			int handle = ++lastHandle;
 			infos[handle] = (scenes[index].name, index);
-			loaded.Add(handle);
 			if (mode == LoadSceneMode.Single) active = handle;
 			bool first = !anyLoaded;
 			anyLoaded = true;
-			if (first) RunInitializers(true);
 			StandInLoop.BeginDefer();
 			building = handle;
 			try { scenes[index].build?.Invoke(); }
@@ -114,14 +104,14 @@ namespace UnityEngine.SceneManagement
 			if (sceneLoaded != null)
 				foreach (Action<Scene, LoadSceneMode> h in sceneLoaded.GetInvocationList())
 					try { h(new Scene(handle), mode); } catch (Exception e) { Debug.LogException(e); }
-			if (first) RunInitializers(false);
+			if (first) RunInitializers();
 		}
 
 		static List<MethodInfo> initializers;
 		static int scannedAssemblies;
 
 		// [RuntimeInitializeOnLoadMethod] statics in the Stubs assembly and the assemblies that build on it.
-		static void RunInitializers(bool beforeScene)
+		static void RunInitializers()
 		{
 			var loadedNow = AppDomain.CurrentDomain.GetAssemblies();
 			if (initializers == null || scannedAssemblies != loadedNow.Length)
@@ -130,9 +120,8 @@ namespace UnityEngine.SceneManagement
 				scannedAssemblies = AppDomain.CurrentDomain.GetAssemblies().Length;
 			}
 			foreach (var m in initializers)
-				if ((m.GetCustomAttribute<RuntimeInitializeOnLoadMethodAttribute>().loadType == RuntimeInitializeLoadType.BeforeSceneLoad) == beforeScene)
-					try { m.Invoke(null, null); }
-					catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); }
+				try { m.Invoke(null, null); }
+				catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); }
 		}
 
 		static List<MethodInfo> FindInitializers(Assembly[] assemblies)

@@ -1,23 +1,17 @@
-// Stand-in for UnityEngine.UI Selectable, Button (onClick raised by a pointer click while interactable) and Text (its string; no glyphs).
+// Stand-in for UnityEngine.UI Button (onClick raised by a left pointer click while active) and Text (its string; no glyphs).
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI {
-	public class Selectable : UIBehaviour {
-		[SerializeField] bool m_Interactable = true;
-		public bool interactable { get => m_Interactable; set => m_Interactable = value; }
-		public virtual bool IsInteractable() => m_Interactable;
-	}
-
-	public class Button : Selectable, IPointerClickHandler {
+	public class Button : UIBehaviour, IPointerClickHandler {
 		[Serializable] public class ButtonClickedEvent : UnityEvent {}
 
 		[SerializeField] ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
-		public ButtonClickedEvent onClick { get => m_OnClick ??= new ButtonClickedEvent(); set => m_OnClick = value; }
+		public ButtonClickedEvent onClick => m_OnClick ??= new ButtonClickedEvent();
 
 		public virtual void OnPointerClick(PointerEventData eventData) {
-			if (eventData.button != PointerEventData.InputButton.Left || !IsActive() || !IsInteractable()) return;
+			if (eventData.button != PointerEventData.InputButton.Left || !IsActive()) return;
 			onClick.Invoke();
 		}
 	}

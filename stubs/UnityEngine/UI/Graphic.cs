@@ -1,15 +1,15 @@
-// Stand-in for UnityEngine.UI.Graphic (and MaskableGraphic, CanvasUpdate), UnityEngine.CanvasRenderer, Canvas, RenderMode:
+// Stand-in for UnityEngine.UI.Graphic (and MaskableGraphic), UnityEngine.CanvasRenderer, Canvas, RenderMode:
 // dirty flags, and a rebuild each frame that fills the mesh through OnPopulateMesh and hands mesh and material to the CanvasRenderer.
 using System;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine {
-	public enum RenderMode { ScreenSpaceOverlay = 0, ScreenSpaceCamera = 1, WorldSpace = 2 }
+	public enum RenderMode { ScreenSpaceOverlay = 0, WorldSpace = 2 }
 
 	[RequireComponent(typeof(RectTransform))]
 	public sealed class Canvas : Behaviour {
 		[SerializeField] RenderMode m_RenderMode;
-		public RenderMode renderMode { get => m_RenderMode; set => m_RenderMode = value; }
+		public RenderMode renderMode => m_RenderMode;
 	}
 
 	public sealed class CanvasRenderer : Component {
@@ -24,8 +24,6 @@ namespace UnityEngine {
 }
 
 namespace UnityEngine.UI {
-	public enum CanvasUpdate { Prelayout = 0, Layout = 1, PostLayout = 2, PreRender = 3, LatePreRender = 4 }
-
 	[DisallowMultipleComponent, RequireComponent(typeof(RectTransform)), RequireComponent(typeof(CanvasRenderer))]
 	public abstract class Graphic : UIBehaviour {
 		static Material s_DefaultUI;
@@ -37,15 +35,14 @@ namespace UnityEngine.UI {
 		[NonSerialized] RectTransform m_RectTransform;
 		[NonSerialized] CanvasRenderer m_CanvasRenderer;
 
-		public static Material defaultGraphicMaterial {
+		static Material DefaultUI {
 			get {
 				if (!s_DefaultUI) s_DefaultUI = new Material(Shader.Find("UI/Default")) { name = "Default UI Material" };
 				return s_DefaultUI;
 			}
 		}
-		public virtual Material defaultMaterial => defaultGraphicMaterial;
 		public virtual Material material {
-			get => m_Material ? m_Material : defaultMaterial;
+			get => m_Material ? m_Material : DefaultUI;
 			set { if (m_Material == value) return; m_Material = value; SetMaterialDirty(); }
 		}
 		public virtual Material materialForRendering => material;
@@ -72,17 +69,14 @@ namespace UnityEngine.UI {
 			}
 		}
 
-		public virtual void SetAllDirty() { SetVerticesDirty(); SetMaterialDirty(); }
 		public virtual void SetVerticesDirty() => m_VertsDirty = true;
 		public virtual void SetMaterialDirty() => m_MaterialDirty = true;
 
-		// Unity rebuilds dirty graphics before the canvas renders; the stand-in also does it once per frame (StandInTick).
-		public virtual void Rebuild(CanvasUpdate update) {
-			if (update != CanvasUpdate.PreRender) return;
+		// Unity rebuilds dirty graphics before the canvas renders; the stand-in does it once per frame.
+		internal override void StandInTick() {
 			if (m_VertsDirty) { m_VertsDirty = false; UpdateGeometry(); }
 			if (m_MaterialDirty) { m_MaterialDirty = false; UpdateMaterial(); }
 		}
-		internal override void StandInTick() => Rebuild(CanvasUpdate.PreRender);
 
 		protected virtual void UpdateGeometry() {
 			var vh = new VertexHelper();
@@ -112,7 +106,7 @@ namespace UnityEngine.UI {
 			vh.AddTriangle(2, 3, 0);
 		}
 
-		protected override void OnEnable() => SetAllDirty();
+		protected override void OnEnable() { SetVerticesDirty(); SetMaterialDirty(); }
 		protected override void OnRectTransformDimensionsChange() { if (gameObject.activeInHierarchy) SetVerticesDirty(); }
 
 		internal static void StandInReset() => s_DefaultUI = null;

@@ -4,7 +4,7 @@ using System;
 using System.Collections.Generic;
 
 namespace UnityEngine {
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+	public enum TextAnchor { UpperLeft = 0, MiddleLeft = 3, MiddleCenter = 4 }
 
 	public class RectOffset {
 		public int left, right, top, bottom;
@@ -12,11 +12,7 @@ namespace UnityEngine {
 		public RectOffset(int left, int right, int top, int bottom) { this.left = left; this.right = right; this.top = top; this.bottom = bottom; }
 	}
 
-	public class GUIContent {
-		public string text;
-		public GUIContent() {}
-		public GUIContent(string text) { this.text = text; }
-	}
+	public class GUIContent {}
 
 	public class GUIStyle {
 		public TextAnchor alignment;
@@ -30,15 +26,11 @@ namespace UnityEngine {
 	}
 
 	public sealed class GUISkin : ScriptableObject {
-		public GUIStyle label = new GUIStyle();
 		public GUIStyle button = new GUIStyle { alignment = TextAnchor.MiddleCenter };
-		public GUIStyle window = new GUIStyle { alignment = TextAnchor.UpperCenter };
 	}
 
 	public sealed class GUILayoutOption {
-		internal readonly string StandInKind;
-		internal readonly object StandInValue;
-		internal GUILayoutOption(string kind, object value) { StandInKind = kind; StandInValue = value; }
+		internal GUILayoutOption() {}
 	}
 
 	public class GUI {
@@ -51,8 +43,6 @@ namespace UnityEngine {
 		}
 		public static Color color = Color.white, contentColor = Color.white, backgroundColor = Color.white;
 		public static Matrix4x4 matrix = Matrix4x4.identity;
-		public static int depth;
-		public static bool enabled = true;
 
 		public static Rect Window(int id, Rect clientRect, WindowFunction func, string text) { func(id); return clientRect; }
 		public static void DragWindow() {}
@@ -61,17 +51,12 @@ namespace UnityEngine {
 			s_Skin = null;
 			color = contentColor = backgroundColor = Color.white;
 			matrix = Matrix4x4.identity;
-			depth = 0;
-			enabled = true;
 		}
 	}
 
 	public class GUILayout {
-		public static Rect Window(int id, Rect screenRect, GUI.WindowFunction func, string text, params GUILayoutOption[] options) => GUI.Window(id, screenRect, func, text);
 		public static void BeginHorizontal(params GUILayoutOption[] options) {}
 		public static void EndHorizontal() {}
-		public static void BeginVertical(params GUILayoutOption[] options) {}
-		public static void EndVertical() {}
 		public static Vector2 BeginScrollView(Vector2 scrollPosition, params GUILayoutOption[] options) => scrollPosition;
 		public static void EndScrollView() {}
 		public static void FlexibleSpace() {}
@@ -80,12 +65,12 @@ namespace UnityEngine {
 		internal static void StandInReset() => StandInDrawn.Clear();
 		public static void Label(string text, params GUILayoutOption[] options) => StandInDrawn.Add(text);
 		public static bool Button(string text, params GUILayoutOption[] options) { StandInDrawn.Add(text); return false; }
-		public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options) { StandInDrawn.Add(text); return false; }
+		public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options) => Button(text, options);
 		public static bool Toggle(bool value, string text, params GUILayoutOption[] options) => value;
-		public static bool Toggle(bool value, string text, GUIStyle style, params GUILayoutOption[] options) => value;
+		public static bool Toggle(bool value, string text, GUIStyle style, params GUILayoutOption[] options) => Toggle(value, text, options);
 		public static float HorizontalSlider(float value, float leftValue, float rightValue, params GUILayoutOption[] options) => value;
-		public static GUILayoutOption ExpandWidth(bool expand) => new GUILayoutOption("ExpandWidth", expand);
-		public static GUILayoutOption ExpandHeight(bool expand) => new GUILayoutOption("ExpandHeight", expand);
+		public static GUILayoutOption ExpandWidth(bool expand) => new GUILayoutOption();
+		public static GUILayoutOption ExpandHeight(bool expand) => new GUILayoutOption();
 	}
 
 	public class GUIUtility {

@@ -9,9 +9,6 @@ namespace UnityEngine.UI {
 		readonly List<Vector2> m_Uv0s = new List<Vector2>();
 		readonly List<int> m_Indices = new List<int>();
 
-		public int currentVertCount => m_Positions.Count;
-		public int currentIndexCount => m_Indices.Count;
-
 		public void Clear() { m_Positions.Clear(); m_Colors.Clear(); m_Uv0s.Clear(); m_Indices.Clear(); }
 
 		public void AddVert(Vector3 position, Color32 color, Vector2 uv0) {
