@@ -96,13 +96,13 @@ public class AnchorWidgetRZ : BaseBehavior
 
 		Vector3 tempPosition = Vector3.zero;
 
-		AnchorWidgetRZ anchorWidget = null;
+		AnchorWidget anchorWidget = null;
 
 		Renderer rendererThis = GetComponent<Renderer>();
 		Renderer rendererRelative = null;
 		if (relativeWidget)
 		{
-			anchorWidget = relativeWidget.GetComponent<AnchorWidgetRZ>();
+			anchorWidget = relativeWidget.GetComponent<AnchorWidget>();
 			if (anchorWidget)
 			{
 				anchorWidget.ResizeWidget();

@@ -75,6 +75,14 @@ public class DataUtilsTests
 		i.Add(4);
 		i.Sub(2);
 		Assert.Equal(3, i.Get(0.5f));
+		// Negative averages round to the nearest value too.
+		i.Reset();
+		i.Add(-1);
+		i.Add(-3);
+		Assert.Equal(-2, i.Get(0.5f));
+		var s = Accumulator<short>.Create();
+		s.Add(-7, 0.25f);
+		Assert.Equal((short)-2, s.Get());
 
 		var b = Accumulator<bool>.Create();
 		b.Reset();

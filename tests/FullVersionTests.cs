@@ -126,6 +126,7 @@ public class FullVersionTests : EngineTest
 		Assert.True(toy == null);
 		Assert.True(Logged("Analytics FVTSwitchAppController {action=create"));
 		var button = Object.FindObjectOfType<FVTSwitchAppButton>();
+		Assert.Equal("SwitchAppUIView(Clone)", button.transform.root.name);
 
 		Tap(button.gameObject);
 		Assert.True(Logged("Analytics FVTSwitchAppController {action=open"));
@@ -152,6 +153,14 @@ public class FullVersionTests : EngineTest
 		StandIn.Engine.Step(30);
 		Assert.False(Logged("OpenURL"));
 		Assert.NotNull(Object.FindObjectOfType<FVTSwitchAppButton>());
+
+		// On a portrait screen the switch offers its portrait view.
+		Restart();
+		Screen.SetResolution(768, 1024, false);
+		StandIn.Device.InstalledApps.Add(FullApp);
+		StartApp(true);
+		StandIn.Engine.Step(10);
+		Assert.Equal("SwitchAppUIView_P(Clone)", Object.FindObjectOfType<FVTSwitchAppButton>().transform.root.name);
 	}
 
 	static Button LabelledButton(string name)

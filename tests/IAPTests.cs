@@ -61,6 +61,13 @@ public class IAPTests : EngineTest
 		Assert.Equal((MageAppUIViewMode)0, AppState.instance.uiViewMode & MageAppUIViewMode.InAppView);
 		Assert.True(item != null && item.activeSelf);
 		Assert.Empty(InAppProducts.instance.GetAllBoughtProductNames());
+
+		// With the full app installed, the lock offers the switch to it instead of the shop.
+		StandIn.Device.InstalledApps.Add("com.example.kidsgame");
+		Tap(item);
+		StandIn.Engine.Step(30);
+		Assert.Null(Shop());
+		Assert.NotNull(Object.FindObjectOfType<FVTSwitchAppButton>());
 	}
 
 	[Fact]

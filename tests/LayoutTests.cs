@@ -97,7 +97,7 @@ public class LayoutTests : EngineTest
 	}
 
 	[Fact]
-	public void AnchorWidgetRZTakesOthersOffsetOnWideScreensAndFollowsRZNeighbour()
+	public void AnchorWidgetRZTakesOthersOffsetOnWideScreensAndFollowsNeighbour()
 	{
 		foreach (var size in new[] { new Vector2(1280, 720), new Vector2(2048, 1024) }) {
 			Restart();
@@ -109,17 +109,17 @@ public class LayoutTests : EngineTest
 			top.anchor = AnchorWidgetRZ.AnchorType.TopLeft;
 			top.offset[MageAppAspectRatio.Aspect16by9] = Vector3.right;
 			top.offset[MageAppAspectRatio.AspectOthers] = Vector3.down;
-			below.relativeWidget = top.gameObject;
+			var neighbour = Widget<AnchorWidget>("Neighbour", 1f, 2f);
+			neighbour.anchor = AnchorWidget.AnchorType.TopRight;
+			below.relativeWidget = neighbour.gameObject;
 			StandIn.Engine.Step(3);
 
 			float left = -5f * size.x / size.y + 0.5f;
-			if (size.x == 1280) {
+			AssertAt(-left, 2f, below);
+			if (size.x == 1280)
 				AssertAt(left + 1f, 4f, top);
-				AssertAt(left + 1f, 2f, below);
-			} else {
+			else
 				AssertAt(left, 3f, top);
-				AssertAt(left, 1f, below);
-			}
 		}
 	}
 

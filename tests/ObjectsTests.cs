@@ -322,9 +322,11 @@ public class ObjectsTests : EngineTest
 		g.roundRect.fitMargin = new Vector2(10, 5);
 		g.roundRect.borderRadius = 8;
 		g.roundRect.texturePosition = new Vector2(0.5f, 0);
-		g.roundRect.overrides = RoundRect.Overrides.borderRadius | RoundRect.Overrides.texturePosition;
+		g.roundRect.shadowPosition = new Vector2(5, -5);
+		g.roundRect.overrides = RoundRect.Overrides.borderRadius | RoundRect.Overrides.texturePosition | RoundRect.Overrides.shadowPosition;
 		var tex = new Texture2D(2, 2);
 		g.material = new Material(Shader.Find("BelderoUI/RoundRect")) { mainTexture = tex };
+		g.material.SetVector("_ShadowXYSB", new Vector4(0, 0, 0.3f, 0.4f));
 		var content = Child("Content", go.transform, new Vector3(30, 0, 0)).AddComponent<RectTransform>();
 		content.sizeDelta = new Vector2(80, 40);
 		var shadow = Child("Shadow", canvas.transform, Vector3.zero).AddComponent<RoundRectGraphic>();
@@ -339,6 +341,8 @@ public class ObjectsTests : EngineTest
 		Assert.Same(tex, mat.mainTexture);
 		Assert.Equal(new Vector2(0.5f, 0), mat.GetTextureOffset(Shader.PropertyToID("_MainTex")));
 		Assert.Equal(1f, mat.GetFloat("_BorderBlur"), 4);
+		// Parts of a vector not overridden come from the source material.
+		Assert.Equal(new Vector4(5, -5, 0.3f, 0.4f), mat.GetVector("_ShadowXYSB"));
 		Assert.Same(mat, shadow.material);
 	}
 

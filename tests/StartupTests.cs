@@ -47,7 +47,7 @@ public class StartupTests : EngineTest
 		Assert.True(Logged("AnalyticsService is runed."));
 		Assert.NotNull(Object.FindObjectOfType<IAPProxyController>());
 		Assert.Null(Object.FindObjectOfType<GFVController>());
-		Assert.Null(Object.FindObjectOfType<FVTSwitchAppController>());
+		Assert.NotNull(Object.FindObjectOfType<FVTSwitchAppController>());
 		Assert.NotNull(Object.FindObjectOfType<InputMT>());
 		Assert.True(Input.multiTouchEnabled);
 
@@ -152,6 +152,8 @@ public class StartupTests : EngineTest
 		Assert.True(paidOnly == null);
 		Assert.True(freeOnly != null);
 
+		var scene = AppSettings.instance.scene;
+		scene.GetType().GetField("_bannerIndex", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(scene, 2);
 		state.forceLoadBanner = true;
 		state.LoadScene(1);
 		StandIn.Engine.Step();

@@ -125,6 +125,12 @@ public class UIViewTests : EngineTest
 		Assert.Equal(0f, FaderAlpha);
 		Assert.Equal(MageAppUIViewMode.NormalView, Mode);
 		Assert.Equal("AfterCloseUIView InfoView", events[events.Count - 1]);
+
+		// A portrait screen takes the portrait view.
+		Screen.SetResolution(768, 1024, false);
+		Tap(info.gameObject);
+		StepUntil(() => container.transform.childCount > 0);
+		Assert.NotNull(container.transform.Find("InfoUIViewControl_P"));
 	}
 
 	[Fact]

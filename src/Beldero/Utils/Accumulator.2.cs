@@ -102,12 +102,12 @@ namespace Beldero.Utils
 
         public override sbyte Get ()
         {
-            return (sbyte)Mathf.Clamp (acc + 0.5f, sbyte.MinValue, sbyte.MaxValue);
+            return (sbyte)Mathf.Clamp (Mathf.Floor (acc + 0.5f), sbyte.MinValue, sbyte.MaxValue);
         }
 
         public override sbyte Get (float scale)
         {
-            return (sbyte)Mathf.Clamp (acc * scale + 0.5f, sbyte.MinValue, sbyte.MaxValue);
+            return (sbyte)Mathf.Clamp (Mathf.Floor (acc * scale + 0.5f), sbyte.MinValue, sbyte.MaxValue);
         }
     }
 
@@ -172,12 +172,12 @@ namespace Beldero.Utils
 
         public override short Get ()
         {
-            return (short)Mathf.Clamp (acc + 0.5f, short.MinValue, short.MaxValue);
+            return (short)Mathf.Clamp (Mathf.Floor (acc + 0.5f), short.MinValue, short.MaxValue);
         }
 
         public override short Get (float scale)
         {
-            return (short)Mathf.Clamp (acc * scale + 0.5f, short.MinValue, short.MaxValue);
+            return (short)Mathf.Clamp (Mathf.Floor (acc * scale + 0.5f), short.MinValue, short.MaxValue);
         }
     }
 
@@ -242,12 +242,12 @@ namespace Beldero.Utils
 
         public override int Get ()
         {
-            return (int)(acc + 0.5f);
+            return (int)System.Math.Floor (acc + 0.5f);
         }
 
         public override int Get (float scale)
         {
-            return (int)(acc * scale + 0.5f);
+            return (int)System.Math.Floor (acc * scale + 0.5f);
         }
     }
 
@@ -312,12 +312,12 @@ namespace Beldero.Utils
 
         public override long Get ()
         {
-            return (long)(acc + 0.5f);
+            return (long)System.Math.Floor (acc + 0.5f);
         }
 
         public override long Get (float scale)
         {
-            return (long)(acc * scale + 0.5f);
+            return (long)System.Math.Floor (acc * scale + 0.5f);
         }
     }
 

@@ -125,7 +125,7 @@ public class RoundRect {
 			curr_gradientColor0 = has(Overrides.gradientColor0) ? gradientColor0 : src.GetColor(id_GradientColor0),
 			curr_gradientColor1 = has(Overrides.gradientColor1) ? gradientColor1 : src.GetColor(id_GradientColor1);
 
-		Vector4 curr_gradientXYWH = has(mask_GradientXYWH) ? new Vector4(0, 0, 1, 1) : src.GetVector(id_GradientXYWH);
+		Vector4 curr_gradientXYWH = ovd == -1 ? new Vector4(0, 0, 1, 1) : src.GetVector(id_GradientXYWH);
 		if(has(Overrides.gradientPosition)) { curr_gradientXYWH.x = gradientPosition.x; curr_gradientXYWH.y = gradientPosition.y; }
 		if(has(Overrides.gradientSize)) { curr_gradientXYWH.z = gradientSize.x; curr_gradientXYWH.w = gradientSize.y; }
 
@@ -146,7 +146,7 @@ public class RoundRect {
 
 		Texture curr_displaceTexture = has(Overrides.displaceTexture) ? displaceTexture : src.GetTexture(id_DisplaceTex);
 
-		Vector4 curr_displaceUVCF = has(mask_DisplaceUVCF) ? new Vector4(0, 0, 0, 0) : src.GetVector(id_DisplaceUVCF);
+		Vector4 curr_displaceUVCF = ovd == -1 ? new Vector4(0, 0, 0, 0) : src.GetVector(id_DisplaceUVCF);
 		if(has(Overrides.displaceUV)) { curr_displaceUVCF.x = displaceUV.x; curr_displaceUVCF.y = displaceUV.y; }
 		if(has(Overrides.displaceConst)) curr_displaceUVCF.z = displaceConst;
 		if(has(Overrides.displaceFactor)) curr_displaceUVCF.w = displaceFactor;
@@ -155,7 +155,7 @@ public class RoundRect {
 
 		Vector4 curr_shadowColor = has(Overrides.shadowColor) ? shadowColor : src.GetColor(id_ShadowColor);
 
-		Vector4 curr_shadowXYSB = has(mask_ShadowXYSB) ? new Vector4(0, 0, 0, 0) : src.GetVector(id_ShadowXYSB);
+		Vector4 curr_shadowXYSB = ovd == -1 ? new Vector4(0, 0, 0, 0) : src.GetVector(id_ShadowXYSB);
 		if(has(Overrides.shadowPosition)) { curr_shadowXYSB.x = shadowPosition.x; curr_shadowXYSB.y = shadowPosition.y; }
 		if(has(Overrides.shadowDeltaSize)) curr_shadowXYSB.z = shadowDeltaSize;
 		if(has(Overrides.shadowDeltaBlur)) curr_shadowXYSB.w = shadowDeltaBlur;

@@ -25,6 +25,7 @@ namespace UnityEngine {
 		public static float Max(float a, float b) => a > b ? a : b;
 		public static int Max(int a, int b) => a > b ? a : b;
 
+		public static float Floor(float f) => (float)Math.Floor(f);
 		public static int RoundToInt(float f) => (int)Math.Round(f);
 
 		public static float Clamp(float value, float min, float max) => value < min ? min : value > max ? max : value;
