@@ -1,5 +1,6 @@
 // The start: does the host's part (the build settings' scenes and the player loop) and no more.
-// Scene 0 holds a main camera, InitializeAppst and the logo; scene 1, the main scene, a main camera.
+// Scene 0 holds a main camera, InitializeAppst and the logo; scene 1, the main scene, a main camera; then the sign-in
+// SDK's BugoInit scene, which ships with the SDK.
 using System;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -24,6 +25,8 @@ static class Program
 			logo.GetComponent<Animation>().clip = Resources.Load<AnimationClip>("Anim/Logo");
 		});
 		StandIn.Engine.AddScene("Main", MakeCamera);
+		StandIn.Engine.AddScene(BugoSDK.BugoInitScene.Name, BugoSDK.BugoInitScene.Build);
+		SceneManager.sceneLoaded += (scene, mode) => Console.WriteLine("Scene " + scene.name + " loaded.");
 		SceneManager.LoadScene(0);
 		int frames = 0;
 		while (SceneManager.GetActiveScene().buildIndex != 1 && frames < 60 * 60)

@@ -97,14 +97,18 @@ public class StartupTests : EngineTest
 	public void StartSceneRedirectsToBugoInitUnlessBugoIsSet()
 	{
 		AddGameScenes(false);
-		StandIn.Engine.AddScene("BugoInit", () => new GameObject("Bugo").AddComponent<BugoGlobal>());
+		StandIn.Engine.AddScene(BugoInitScene.Name, BugoInitScene.Build);
 		SceneManager.LoadScene(0);
 		StandIn.Engine.Step(2);
 		Assert.Equal("BugoInit", SceneManager.GetActiveScene().name);
+		Assert.True(BugoGlobal._bugoGlobal != null);
+		StandIn.Engine.Step(190);
+		Assert.Equal("Main", SceneManager.GetActiveScene().name);
+		Assert.True(BugoGlobal._bugoGlobal != null);
 
 		Restart();
 		AddGameScenes(true);
-		StandIn.Engine.AddScene("BugoInit", () => { });
+		StandIn.Engine.AddScene(BugoInitScene.Name, BugoInitScene.Build);
 		SceneManager.LoadScene(0);
 		StandIn.Engine.Step(2);
 		Assert.Equal("Logo", SceneManager.GetActiveScene().name);

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -30,6 +31,7 @@ public abstract class EngineTest : IDisposable
 		Messenger.eventTable.Clear();
 		InputTests.ResetInputMT();
 		SoundTests.ClearSoundStatics();
+		typeof(MageLogoController).GetField("_isFirstRun", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, true);
 	}
 
 	protected static Camera MakeCamera()
