@@ -67,6 +67,19 @@ public class DebugTests : EngineTest
 		Assert.False(gui.wndMain.is_visible);
 		Click(300, 110);
 		Assert.True(gui.wndMain.is_visible);
+
+		// Logs opens the logs window with the captured logs; Clear empties it.
+		Debug.Log("captured");
+		StandIn.Engine.PressGUIControl("Logs");
+		StandIn.Engine.Step(2);
+		Assert.True(gui.wndLogs.is_visible);
+		Assert.Contains("captured", GUILayout.StandInDrawn);
+		StandIn.Engine.PressGUIControl("Clear");
+		StandIn.Engine.Step();
+		GUILayout.StandInDrawn.Clear();
+		StandIn.Engine.Step();
+		Assert.DoesNotContain("captured", GUILayout.StandInDrawn);
+		Assert.Empty(DebugGUI.logs);
 	}
 
 	[Fact]

@@ -54,9 +54,38 @@ public class FullVersionTests : EngineTest
 		StandIn.Engine.Step();
 	}
 
+	[Fact]
+	public void FullAppInstalledWhileAwayOffersTheSwitchOnReturn()
+	{
+		StartApp(true);
+		StandIn.Engine.Pause(true);
+		StandIn.Device.InstalledApps.Add(FullApp);
+		StandIn.Engine.Step(10);
+		Assert.Null(Object.FindObjectOfType<FVTSwitchAppButton>());
+		StandIn.Engine.Pause(false);
+		StandIn.Engine.Step(10);
+		Assert.NotNull(Object.FindObjectOfType<FVTSwitchAppButton>());
+	}
+
+	// A UI button on a screen-space canvas with an EventSystem, at x pixels across, 100 up.
+	static Button UIButton(string name, float x)
+	{
+		var canvas = Object.FindObjectOfType<Canvas>();
+		if (!canvas)
+		{
+			canvas = new GameObject("Canvas").AddComponent<Canvas>();
+			new GameObject("EventSystem").AddComponent<EventSystem>();
+		}
+		var go = new GameObject(name);
+		go.AddComponent<RectTransform>();
+		go.transform.SetParent(canvas.transform);
+		go.transform.position = new Vector3(x, 100f, 0f);
+		return go.AddComponent<Button>();
+	}
+
 	static void Click(Button b)
 	{
-		b.OnPointerClick(new PointerEventData(null));
+		TapAt(b.transform.position);
 	}
 
 	[Fact]
@@ -163,9 +192,9 @@ public class FullVersionTests : EngineTest
 		Assert.Equal("SwitchAppUIView_P(Clone)", Object.FindObjectOfType<FVTSwitchAppButton>().transform.root.name);
 	}
 
-	static Button LabelledButton(string name)
+	static Button LabelledButton(string name, float x)
 	{
-		var b = new GameObject(name).AddComponent<Button>();
+		var b = UIButton(name, x);
 		new GameObject("Label").AddComponent<Text>().transform.SetParent(b.transform);
 		return b;
 	}
@@ -173,9 +202,9 @@ public class FullVersionTests : EngineTest
 	[Fact]
 	public void LocksShowWhileNotPremiumAndTapAsksAuth()
 	{
-		var lockButton = new GameObject("LockButton");
+		var button = UIButton("LockButton", 100f);
+		var lockButton = button.gameObject;
 		lockButton.SetActive(false);
-		var button = lockButton.AddComponent<Button>();
 		var holder = new GameObject("Lock").AddComponent<BugoLockButton>();
 		holder.lockButton = button;
 		var picture = new GameObject("LockPicture");
@@ -209,12 +238,12 @@ public class FullVersionTests : EngineTest
 
 		StandIn.Device.Platform = RuntimePlatform.WindowsEditor;
 		var tools = new GameObject("DebugTools").AddComponent<DebugTools>();
-		tools.DebugToolsButton = new GameObject("Toggle").AddComponent<Button>();
+		tools.DebugToolsButton = UIButton("Toggle", 100f);
 		tools.DebugToolsPanel = new GameObject("Panel");
 		tools.DebugToolsPanel.SetActive(false);
 		tools.CurrentState = new GameObject("State").AddComponent<Text>();
-		tools.AuthReturnButton = LabelledButton("Return");
-		tools.AuthChangeButton = LabelledButton("Change");
+		tools.AuthReturnButton = LabelledButton("Return", 300f);
+		tools.AuthChangeButton = LabelledButton("Change", 500f);
 		StandIn.Engine.Step();
 		Assert.True(tools.gameObject.activeSelf);
 

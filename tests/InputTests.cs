@@ -74,6 +74,11 @@ public class InputTests : EngineTest
 	public void J18_MousePressDragReleaseSendsMTMessagesAndPlayMakerEvents()
 	{
 		MakeCamera();
+		// An overlay camera in front that clears depth only is looked through.
+		var overlay = new GameObject("Overlay").AddComponent<Camera>();
+		overlay.depth = 10f;
+		overlay.clearFlags = CameraClearFlags.Depth;
+		overlay.cullingMask = 0;
 		GameObject a = Box("A", -2f, 0f), b = Box("B", 2f, 0f);
 		var fsm = a.AddComponent<PlayMakerFSM>().Fsm;
 		var lights = new List<string>();

@@ -230,7 +230,10 @@ public class PlayMakerTests : EngineTest
 		anim.AddClip(new AnimationClip { wrapMode = WrapMode.Loop }, "shine");
 		anim.Play("shine");
 		var moveTo = new Vector3(-2f, -1f, 0f);
-		var help = new RZ_HelpHandControl { OriginalGO = star, moveTo = moveTo, rotateTo = Vector3.zero, scaleTo = new Vector3(1.5f, 1.5f, 1f),
+		// A one-shot effect: the hand goes on once it has ended.
+		var effect = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Tests/OneShotEffect"));
+		effect.SetActive(false);
+		var help = new RZ_HelpHandControl { OriginalGO = star, EffectGO = effect, moveTo = moveTo, rotateTo = Vector3.zero, scaleTo = new Vector3(1.5f, 1.5f, 1f),
 			appearanceTime = 0.1f, moveSpeed = 60f, isAnimationPlayingTest = true, startWait = 0.1f, loopWait = 0.3f,
 			destroyComponents = new FsmString[] { "BoxCollider" }, finishEvent = new FsmEvent("done") };
 
@@ -249,7 +252,7 @@ public class PlayMakerTests : EngineTest
 		var handMat = hand.GetComponent<Renderer>().material;
 		float maxAlpha = 0f;
 		bool reached = false;
-		for (int n = 0; n < 100 && fsm.StandInRunning; n++)
+		for (int n = 0; n < 500 && fsm.StandInRunning; n++)
 		{
 			StandIn.Engine.Step();
 			maxAlpha = Mathf.Max(maxAlpha, handMat.color.a);
@@ -257,6 +260,7 @@ public class PlayMakerTests : EngineTest
 		}
 		Assert.Equal("done", fsm.LastTransition);
 		Assert.True(reached && maxAlpha == 1f);
+		Assert.False(effect.activeSelf);
 		Assert.True(clone == null);
 		Assert.Equal(0f, handMat.color.a);
 		Assert.Equal(Vector3.one, hand.transform.localScale);

@@ -181,8 +181,11 @@ public class StartupTests : EngineTest
 		Assert.True(Logged("Analytics Shop {item=ball}"));
 		Assert.True(Logged("Analytics Error {message=boom, type=InvalidOperationException"));
 
-		var play = new GameObject("Play").AddComponent<UAnal_PlayButton>();
-		play.SendMessage("OnMouseDown");
+		MakeCamera();
+		var play = new GameObject("Play");
+		play.AddComponent<BoxCollider>();
+		play.AddComponent<UAnal_PlayButton>();
+		Tap(play);
 		Assert.True(Logged("Analytics PlayButton {}"));
 	}
 }

@@ -1,5 +1,5 @@
 // Stand-in driver (no Unity counterpart): resets the engine between runs, steps frames, registers scenes (the build
-// settings), collects the log and feeds Input to the game.
+// settings), collects the log, feeds Input and IMGUI presses to the game and sends the application's pause and resume.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -52,5 +52,14 @@ namespace StandIn
 		public static void SetTouches(params Touch[] touches) => Input.StandInSetTouches(touches);
 		public static void SetKey(KeyCode key, bool down) => Input.StandInSetKey(key, down);
 		public static void SetAxis(string axisName, float value) => Input.StandInSetAxis(axisName, value);
+		// The next IMGUI Button drawn with this text answers true once; the next Toggle with it answers its flipped value once.
+		public static void PressGUIControl(string text) => GUILayout.StandInPress(text);
+
+		// The app goes to the background (true) or comes back (false): OnApplicationPause to every active behaviour.
+		public static void Pause(bool paused)
+		{
+			foreach (var m in StandInLoop.Snapshot<MonoBehaviour>())
+				if (m.isActiveAndEnabled) StandInLoop.Send(m, "OnApplicationPause", paused, true);
+		}
 	}
 }

@@ -1,5 +1,6 @@
-// Stand-in for Unity's player loop: message dispatch by reflection (Awake, OnEnable, Start, FixedUpdate, Update, LateUpdate,
-// OnGUI, OnDisable, OnDestroy, SendMessage), activation, coroutines, the end-of-frame Destroy queue and one frame in Unity's order.
+// Stand-in for Unity's player loop: message dispatch by reflection (Awake, OnEnable, Start, FixedUpdate, OnMouseDown, Update,
+// LateUpdate, OnGUI, OnDisable, OnDestroy, SendMessage), activation, coroutines, the end-of-frame Destroy queue and one frame
+// in Unity's order.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -39,6 +40,7 @@ namespace UnityEngine
 			foreach (var c in Snapshot<Component>())
 				if (!c.destroyed && c.go != null && c.go.live && (!(c is Behaviour b) || b.enabledState))
 					try { c.StandInTick(); } catch (Exception e) { Debug.LogException(e); }
+			SendMouseEvents();
 			Each("Update");
 			RunCoroutines(false);
 			Each("LateUpdate");
@@ -52,6 +54,18 @@ namespace UnityEngine
 				DestroyNow(o);
 			}
 			Input.StandInEndFrame();
+		}
+
+		// Unity's mouse events: when button 0 goes down, OnMouseDown goes to the object whose collider is under the pointer,
+		// raycast from the main camera.
+		static void SendMouseEvents()
+		{
+			var cam = Camera.main;
+			if (!Input.GetMouseButtonDown(0) || !cam) return;
+			Ray ray = cam.ScreenPointToRay(Input.mousePosition);
+			var hit2D = Physics2D.GetRayIntersection(ray);
+			GameObject target = Physics.Raycast(ray, out var hit) ? hit.collider.gameObject : hit2D.collider ? hit2D.collider.gameObject : null;
+			if (target) target.SendMessage("OnMouseDown", null, SendMessageOptions.DontRequireReceiver);
 		}
 
 		internal static List<T> Snapshot<T>() where T : Object

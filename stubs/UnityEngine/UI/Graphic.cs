@@ -10,6 +10,7 @@ namespace UnityEngine {
 	public sealed class Canvas : Behaviour {
 		[SerializeField] RenderMode m_RenderMode;
 		public RenderMode renderMode => m_RenderMode;
+		public Camera worldCamera;
 	}
 
 	public sealed class CanvasRenderer : Component {

@@ -1,5 +1,6 @@
 // Stand-in for Unity's immediate-mode GUI (GUI, GUILayout, GUIStyle, GUISkin, GUIContent, GUIUtility, TextEditor, RectOffset, TextAnchor):
-// it lays out and draws nothing and reports no clicks; windows call their function once per call; state (colours, matrix, skin) is kept.
+// it lays out and draws nothing; a control is pressed only through StandIn.Engine.PressGUIControl; windows call their function
+// once per call; state (colours, matrix, skin) is kept.
 using System;
 using System.Collections.Generic;
 
@@ -62,11 +63,14 @@ namespace UnityEngine {
 		public static void FlexibleSpace() {}
 		// The texts of the labels and buttons drawn, in order (tests read and clear it); nothing is laid out.
 		internal static readonly List<string> StandInDrawn = new List<string>();
-		internal static void StandInReset() => StandInDrawn.Clear();
+		static string pressed;
+		internal static void StandInPress(string text) => pressed = text;
+		static bool Pressed(string text) { if (pressed != text) return false; pressed = null; return true; }
+		internal static void StandInReset() { StandInDrawn.Clear(); pressed = null; }
 		public static void Label(string text, params GUILayoutOption[] options) => StandInDrawn.Add(text);
-		public static bool Button(string text, params GUILayoutOption[] options) { StandInDrawn.Add(text); return false; }
+		public static bool Button(string text, params GUILayoutOption[] options) { StandInDrawn.Add(text); return Pressed(text); }
 		public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options) => Button(text, options);
-		public static bool Toggle(bool value, string text, params GUILayoutOption[] options) => value;
+		public static bool Toggle(bool value, string text, params GUILayoutOption[] options) => Pressed(text) ? !value : value;
 		public static bool Toggle(bool value, string text, GUIStyle style, params GUILayoutOption[] options) => Toggle(value, text, options);
 		public static float HorizontalSlider(float value, float leftValue, float rightValue, params GUILayoutOption[] options) => value;
 		public static GUILayoutOption ExpandWidth(bool expand) => new GUILayoutOption();
