@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
@@ -52,16 +51,6 @@ public class ButtonTests : EngineTest
 		StandIn.Engine.SetMousePosition(Camera.main.WorldToScreenPoint(go.GetComponent<Collider>().bounds.center));
 		StandIn.Engine.SetMouseButton(0, down);
 		StandIn.Engine.Step();
-	}
-
-	// Fields set before Awake/OnEnable, as a scene or prefab would have them.
-	static T Added<T>(GameObject go, Action<T> set) where T : Component
-	{
-		go.SetActive(false);
-		var c = go.AddComponent<T>();
-		set(c);
-		go.SetActive(true);
-		return c;
 	}
 
 	static Renderer WithRenderer(GameObject go)

@@ -22,12 +22,7 @@ public class LanguageTests : EngineTest
 
 	static T Added<T>(string name, Action<T> set) where T : Component
 	{
-		var go = new GameObject(name);
-		go.SetActive(false);
-		var c = go.AddComponent<T>();
-		set(c);
-		go.SetActive(true);
-		return c;
+		return Added(new GameObject(name), set);
 	}
 
 	static MeshRenderer Drawn(string name)

@@ -20,13 +20,9 @@ public class LinkTests : EngineTest
 	static T Button<T>(string name, float x, Action<T> set = null) where T : BaseOpenUrlButton
 	{
 		var go = new GameObject(name);
-		go.SetActive(false);
 		go.transform.position = new Vector3(x, 0f, 0f);
 		go.AddComponent<BoxCollider>();
-		var b = go.AddComponent<T>();
-		set?.Invoke(b);
-		go.SetActive(true);
-		return b;
+		return Added(go, set);
 	}
 
 	// Tap, then the wobble runs out and the action follows.

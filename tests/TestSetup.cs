@@ -34,6 +34,16 @@ public abstract class EngineTest : IDisposable
 		typeof(MageLogoController).GetField("_isFirstRun", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, true);
 	}
 
+	// Fields set before Awake/OnEnable, as a scene or prefab would have them.
+	protected static T Added<T>(GameObject go, Action<T> set) where T : Component
+	{
+		go.SetActive(false);
+		var c = go.AddComponent<T>();
+		set?.Invoke(c);
+		go.SetActive(true);
+		return c;
+	}
+
 	protected static Camera MakeCamera()
 	{
 		var go = new GameObject("Main Camera");

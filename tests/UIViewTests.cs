@@ -22,13 +22,7 @@ public class UIViewTests : EngineTest
 
 	static T Button<T>(string name, float x, Action<T> set = null) where T : ButtonWidget
 	{
-		var go = ButtonTests.Box(name, x, -3f);
-		go.SetActive(false);
-		var b = go.AddComponent<T>();
-		if (set != null)
-			set(b);
-		go.SetActive(true);
-		return b;
+		return Added(ButtonTests.Box(name, x, -3f), set);
 	}
 
 	static int StepUntil(Func<bool> done, int max = 120)

@@ -10,7 +10,6 @@ namespace UnityEngine {
 	public sealed class Canvas : Behaviour {
 		[SerializeField] RenderMode m_RenderMode;
 		public RenderMode renderMode => m_RenderMode;
-		public Camera worldCamera;
 	}
 
 	public sealed class CanvasRenderer : Component {

@@ -25,7 +25,7 @@ namespace UnityEngine.EventSystems {
 		}
 
 		// An active handler on a canvas whose rectangle on screen holds the point (the last found where several do): an
-		// overlay canvas is in screen pixels, other canvases go through their camera (else the main camera).
+		// overlay canvas is in screen pixels, other canvases go through the main camera.
 		static GameObject HandlerUnder(Vector3 point) {
 			GameObject found = null;
 			var corners = new Vector3[4];
@@ -34,7 +34,7 @@ namespace UnityEngine.EventSystems {
 				var canvas = b.GetComponentInParent<Canvas>();
 				if (!canvas) continue;
 				rt.GetWorldCorners(corners);
-				var cam = canvas.renderMode == RenderMode.ScreenSpaceOverlay ? null : canvas.worldCamera ? canvas.worldCamera : Camera.main;
+				var cam = canvas.renderMode == RenderMode.ScreenSpaceOverlay ? null : Camera.main;
 				Vector3 min = cam ? cam.WorldToScreenPoint(corners[0]) : corners[0], max = cam ? cam.WorldToScreenPoint(corners[2]) : corners[2];
 				if (point.x >= min.x && point.x <= max.x && point.y >= min.y && point.y <= max.y) found = b.gameObject;
 			}
