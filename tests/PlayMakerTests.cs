@@ -60,6 +60,11 @@ public class PlayMakerTests : EngineTest
 		StandIn.Engine.Step();
 		Assert.Equal(Color.green, color.color.Value);
 		Assert.True(fsm.StandInRunning);
+		outline.everyFrame = true;
+		fsm.StandInRun(outline);
+		box.GetComponent<Renderer>().material.color = Color.blue;
+		StandIn.Engine.Step();
+		Assert.Equal(1f, outline.B.Value);
 
 		var random = new RZ_GetRandomMaterial { materials = new FsmMaterial[] { red, blue }, noRepeat = true };
 		var picked = new HashSet<Material>();
@@ -95,11 +100,21 @@ public class PlayMakerTests : EngineTest
 		fsm.StandInRun(random);
 		Assert.Equal("FINISHED", fsm.LastTransition);
 
+		// Waiting frames: a child added meanwhile counts, then the action finishes.
+		childNum.WaitAnyFrames = true;
+		fsm.StandInRun(childNum);
+		new GameObject("C3").transform.parent = parent.transform;
+		StandIn.Engine.Step(5);
+		Assert.Equal("C0", childNum.store.Value.name);
+		Assert.Equal("FINISHED", fsm.LastTransition);
+
 		fsm.StandInRun(new RZ_DestroyAllChildrenGO { gameObject = Of(parent) });
 		StandIn.Engine.Step();
 		Assert.Equal(0, parent.transform.childCount);
 		fsm.StandInRun(childNum);
 		Assert.Equal("none", fsm.LastTransition);
+		fsm.StandInRun(new RZ_GetChildNum { gameObject = Of(parent) });
+		Assert.Equal("FINISHED", fsm.LastTransition);
 
 		GameObject a = new GameObject("A"), b = new GameObject("B"), kept = new GameObject("Kept"), late = new GameObject("Late");
 		kept.transform.parent = a.transform;
@@ -180,6 +195,16 @@ public class PlayMakerTests : EngineTest
 		Assert.Equal("playing", fsm.LastTransition);
 		anim.Stop();
 		fsm.StandInRun(check);
+		Assert.Equal("stopped", fsm.LastTransition);
+		// Every frame with only the not-playing event: it waits until the animation ends.
+		check.isPlaying = null;
+		check.everyFrame = true;
+		anim.Play("wave");
+		fsm.StandInRun(check);
+		StandIn.Engine.Step();
+		Assert.True(fsm.StandInRunning);
+		anim.Stop();
+		StandIn.Engine.Step();
 		Assert.Equal("stopped", fsm.LastTransition);
 
 		var scenario = new GameObject("Scenario2");
@@ -277,5 +302,38 @@ public class PlayMakerTests : EngineTest
 		StandIn.Engine.Step();
 		Assert.False(killer.activeSelf);
 		Assert.Null(killer.GetComponent<RZ_HandKiller>());
+	}
+
+	[Fact]
+	public void J34_HelpHandEndsWhenTheObjectGoesAndTapsWithoutAnEffect()
+	{
+		var hand = Shape("Hand", Mat("HandMat", Color.white));
+		var fsm = Host(hand);
+		var star = Shape("Star", Mat("StarMat", Color.yellow));
+		var anim = star.AddComponent<Animation>();
+		anim.AddClip(new AnimationClip { wrapMode = WrapMode.Loop }, "shine");
+		anim.Play("shine");
+		var moveTo = new Vector3(-2f, -1f, 0f);
+		var help = new RZ_HelpHandControl { OriginalGO = star, moveTo = moveTo, scaleTo = Vector3.one, appearanceTime = 0.1f, moveSpeed = 60f,
+			isAnimationPlayingTest = true, startWait = 0.1f, loopWait = 0.1f, finishEvent = new FsmEvent("done") };
+
+		// The object goes as its animation ends: the hand ends, cloning nothing.
+		fsm.StandInRun(help);
+		StandIn.Engine.Step(10);
+		anim.Stop();
+		UnityEngine.Object.Destroy(star);
+		StandIn.Engine.Step(2);
+		Assert.Equal("done", fsm.LastTransition);
+		Assert.False(Logged("Exception"));
+
+		// Tap only and no effect: no clone is made, and the hand still moves and fades out.
+		help.OriginalGO = Shape("Ball", Mat("BallMat", Color.red));
+		help.isAnimationPlayingTest = false;
+		help.onlyTap = true;
+		fsm.StandInRun(help);
+		for (int n = 0; n < 200 && fsm.StandInRunning; n++) StandIn.Engine.Step();
+		Assert.Equal("done", fsm.LastTransition);
+		Assert.Equal(moveTo, hand.transform.position);
+		Assert.Equal(0, hand.transform.childCount);
 	}
 }

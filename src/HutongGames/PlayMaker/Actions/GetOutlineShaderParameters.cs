@@ -43,6 +43,14 @@ namespace HutongGames.PlayMaker.Actions
 				Finish();
 		}
 		
+		public override void OnUpdate()
+		{
+			for(int i = 0; i < objs.Length; i++)
+			{
+				SetParam(objs[i].Value.gameObject);
+			}
+		}
+		
 		public void SetParam(GameObject go)
 		{
 			Renderer t;

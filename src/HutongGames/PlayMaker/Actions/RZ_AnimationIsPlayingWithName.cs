@@ -35,7 +35,8 @@ namespace HutongGames.PlayMaker.Actions
 					Finish();
 				}
 			}
-			Finish();
+			else
+				Finish();
 		}
 		
 		public override void OnEnter()

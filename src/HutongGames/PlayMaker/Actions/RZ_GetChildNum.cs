@@ -34,8 +34,10 @@ namespace HutongGames.PlayMaker.Actions
 
 		public override void OnEnter()
 		{
+			i = 0;
 			store.Value = DoGetChildNum(Fsm.GetOwnerDefaultTarget(gameObject));
-			Finish();
+			if(!WaitAnyFrames.Value)
+				Finish();
 		}
 		
 		GameObject DoGetChildNum(GameObject go)
@@ -53,7 +55,7 @@ namespace HutongGames.PlayMaker.Actions
 				}
 				
 			}
-			else if(NoChildren.Name != "")
+			else if(!FsmEvent.IsNullOrEmpty(NoChildren))
 			{
 				Fsm.Event(NoChildren);
 				return null;
@@ -76,7 +78,7 @@ namespace HutongGames.PlayMaker.Actions
 				if(i == 5)
 				{
 				store.Value = DoGetChildNum(Fsm.GetOwnerDefaultTarget(gameObject));
-
+				Finish();
 				}
 			}
 		}

@@ -101,6 +101,7 @@ namespace HutongGames.PlayMaker.Actions
 			if(OriginalGO.Value == null && (appearanceTime.Value != 0f))
 			{
 				CustomFinish();
+				return;
 			}
 			
 			updateCount++;
@@ -362,11 +363,11 @@ namespace HutongGames.PlayMaker.Actions
 					SortingEvent = false;
 				}
 				
-				if(thisSceneName == "motherDayScene")
+				if(CloneGO && thisSceneName == "motherDayScene")
 				{
 					CloneGO.transform.eulerAngles = OriginalGO.Value.transform.eulerAngles;
 				}
-				else
+				else if(CloneGO)
 				{
 					CloneGO.transform.eulerAngles = Vector3.zero;
 				}
