@@ -144,7 +144,7 @@ public class PlayMakerTests : EngineTest
 		fsm.StandInRun(new SetGOTemplate { GameObject = Of(target), template = template });
 		Assert.Same(template, targetFsm.FsmTemplate);
 		fsm.StandInRun(new SetGOTemplate { GameObject = Of(parent), template = template });
-		Assert.True(fsm.StandInRunning);
+		Assert.False(fsm.StandInRunning);
 		Assert.True(Logged("Нету преймейкера"));
 
 		var mesh = new Mesh();

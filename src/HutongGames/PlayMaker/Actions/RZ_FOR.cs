@@ -23,7 +23,7 @@ namespace HutongGames.PlayMaker.Actions
 			{
 				if (ResetIndexOnExit.Value)
 				{
-					Index.Value = 0;
+					Index.Value = From.Value;
 				}
 				
 				if (exit == null)

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections.Generic;
 
 namespace HutongGames.PlayMaker.Actions
 {
@@ -14,7 +15,7 @@ namespace HutongGames.PlayMaker.Actions
 		
 		int index = 0;
         
-		string temp = "";
+		List<string> temp = new List<string>();
 
 		public override void OnEnter()
 		{
@@ -31,7 +32,7 @@ namespace HutongGames.PlayMaker.Actions
 				resultMaterial.Value = materials[UnityEngine.Random.Range(0, materials.Length)].Value;
 			}
 			
-			temp += resultMaterial.Value.name;
+			temp.Add(resultMaterial.Value.name);
 			index = 0;
 			Finish();
 		}

@@ -13,6 +13,7 @@ namespace HutongGames.PlayMaker.Actions
 
         public override void OnEnter()
         {
+            tempMat = null;
             for (int i = 0; i < materials.Length; i++)
             {
                 if (materials[i].Value.name == Name.Value)
@@ -20,7 +21,8 @@ namespace HutongGames.PlayMaker.Actions
                     tempMat = materials[i].Value;
                 }
             }
-            GameObject.Value.GetComponent<Renderer>().material = tempMat;
+            if (tempMat != null)
+                GameObject.Value.GetComponent<Renderer>().material = tempMat;
 
             Finish();
         }

@@ -20,6 +20,7 @@ namespace HutongGames.PlayMaker.Actions
 			catch
 			{
                 Debug.LogError("Нету преймейкера или что то другое");
+                Finish();
             }
 
 		}
