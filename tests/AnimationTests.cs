@@ -61,6 +61,25 @@ public class AnimationTests : EngineTest
 	}
 
 	[Fact]
+	public void AnimatorStateTimeAndWrapModeAsAsked()
+	{
+		var logo = new GameObject("Logo");
+		var animator = logo.AddComponent<Animator>();
+		animator.runtimeAnimatorController = Resources.Load<RuntimeAnimatorController>("Anim/WowLogo");
+		// The Start state's clip named as the state, as a clip dropped into a controller is.
+		animator.runtimeAnimatorController.states.First(st => st.name == "Start").clip.name = "Start";
+		// Idle is the current state: the time is set on the state asked for.
+		Anim.SetAnimTime(logo, "Start", 0.5f);
+		var info = animator.GetCurrentAnimatorStateInfo(0);
+		Assert.True(info.IsName("Start"));
+		Assert.Equal(0.5f, info.normalizedTime, 4);
+		// Played looping, the one-second state is still on after 70 frames.
+		Anim.PlayWithSound(logo, "Start", 1f, false, WrapMode.Loop);
+		StandIn.Engine.Step(70);
+		Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName("Start"));
+	}
+
+	[Fact]
 	public void TextureFramesSwapByIndexAndByAnimationEvent()
 	{
 		var orig = new Texture2D(1, 1);
@@ -87,6 +106,22 @@ public class AnimationTests : EngineTest
 		StandIn.Engine.Step(2);
 		Assert.Same(frames[1], r.material.mainTexture);
 		Assert.Equal(1f, swap.activeTextureIndex);
+	}
+
+	[Fact]
+	public void TextureFramesShowAHiddenRendererOnlyWhileAFrameIsSet()
+	{
+		var face = new GameObject("Face");
+		face.AddComponent<MeshFilter>();
+		var r = face.AddComponent<MeshRenderer>();
+		r.sharedMaterial = new Material(Shader.Find("Unlit/Texture")) { mainTexture = new Texture2D(1, 1) };
+		r.enabled = false;
+		var swap = Added<BnAnimReplaceTextures>(face, s => { s.textures = new Texture[] { new Texture2D(1, 1) }; s.activeTextureIndex = 0; });
+		StandIn.Engine.Step();
+		Assert.True(r.enabled);
+		swap.activeTextureIndex = -1;
+		StandIn.Engine.Step();
+		Assert.False(r.enabled);
 	}
 
 	[Fact]

@@ -86,7 +86,7 @@ namespace Beldero.Anim
 
 		private bool _ReplaceTexture(int index)
 		{
-			if(this.enabled == false) 					{
+			if(this.enabled == false && index != -1) 	{
 				return false;
 			}
 
@@ -105,8 +105,6 @@ namespace Beldero.Anim
 				Debug.LogError((name+" ReplaceTexture say: internal error: not access to material!").AddTime());
 				return false;
 			}
-
-			renderer.enabled			= true;
 
 			if(textures != null && (index <= -1 || index >= textures.Length)) {
 				if(_origTexture != null) mat.mainTexture = _origTexture;

@@ -325,7 +325,7 @@ namespace Beldero.Utils
 				return Asi ().normalizedTime;
 			}
 			set { 
-				animator.Play (asi.fullPathHash, 0, value);
+				animator.Play (_hash, 0, value);
 			}
 		}
 
@@ -346,6 +346,7 @@ namespace Beldero.Utils
 				float time = WrapAnimTime ();
 
 				clip.wrapMode = value;
+				_wrap_mode = value;
 
 				this.time = time;
 			}
