@@ -44,6 +44,8 @@ public class DataUtilsTests
 		public static int Negate(int v) { return -v; }
 	}
 
+	enum Small : byte { A, B }
+
 	[Fact]
 	public void ReflectionLookups()
 	{
@@ -54,7 +56,9 @@ public class DataUtilsTests
 		Assert.Null(ReflectionUtils.GetDelegate<Func<int, int>>(target, "negate", true));
 
 		Assert.Contains(new KeyValuePair<string, int>("Lowercase", 1), ReflectionUtils.IterEnumFields(typeof(Register)));
+		Assert.Contains(new KeyValuePair<string, int>("B", 1), ReflectionUtils.IterEnumFields(typeof(Small)));
 		Assert.Equal("Dictionary<String, List<Int32>>", ReflectionUtils.CSharpName(typeof(Dictionary<string, List<int>>)));
+		Assert.Equal("Enumerator", ReflectionUtils.CSharpName(typeof(List<int>.Enumerator)));
 		Assert.Equal(typeof(Vector3), ReflectionUtils.FindType("unityengine.vector3", true));
 		Assert.Contains(typeof(FloatAccumulator), ReflectionUtils.Subclasses<Accumulator<float>>());
 	}
@@ -80,9 +84,18 @@ public class DataUtilsTests
 		i.Add(-1);
 		i.Add(-3);
 		Assert.Equal(-2, i.Get(0.5f));
+		i.Reset();
+		i.Sub(1);
+		Assert.Equal(-1, i.Get());
 		var s = Accumulator<short>.Create();
 		s.Add(-7, 0.25f);
 		Assert.Equal((short)-2, s.Get());
+		var l = Accumulator<long>.Create();
+		l.Sub(2);
+		Assert.Equal(-2L, l.Get());
+		var sb = Accumulator<sbyte>.Create();
+		sb.Sub(1);
+		Assert.Equal((sbyte)-1, sb.Get());
 
 		var b = Accumulator<bool>.Create();
 		b.Reset();

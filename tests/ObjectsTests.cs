@@ -233,6 +233,22 @@ public class ObjectsTests : EngineTest
 		Assert.False(TapAt(4f, -1f));
 		go.SetActive(false);
 		Assert.False(TapAt(-1.6f, 0.5f));
+
+		// A moved and scaled mesh with a mesh collider: the hit's texture coordinates pick the pixel.
+		var quad = new GameObject("Quad");
+		quad.transform.position = new Vector3(2, -2, 0);
+		quad.transform.localScale = new Vector3(4, 4, 1);
+		var mesh = Quad();
+		mesh.uv = new[] { new Vector2(0, 0), new Vector2(0, 1), new Vector2(1, 1), new Vector2(1, 0) };
+		quad.AddComponent<MeshFilter>().sharedMesh = mesh;
+		quad.AddComponent<MeshRenderer>().sharedMaterial = sr.sharedMaterial;
+		quad.AddComponent<MeshCollider>();
+		StandIn.Engine.SetMousePosition(cam.WorldToScreenPoint(new Vector3(1, -2, 0)));
+		StandIn.Engine.Step();
+		Assert.True(ObjectUtils.DetectSpriteCollision(quad.transform, 0.5f));
+		StandIn.Engine.SetMousePosition(cam.WorldToScreenPoint(new Vector3(3, -2, 0)));
+		StandIn.Engine.Step();
+		Assert.False(ObjectUtils.DetectSpriteCollision(quad.transform, 0.5f));
 	}
 
 	[Fact]
@@ -254,10 +270,11 @@ public class ObjectsTests : EngineTest
 
 		var junk = new Material(Shader.Find("Unlit/Color")).MarkGC();
 		var kept = new Material(Shader.Find("Unlit/Color"));
+		var unmarked = new Material(Shader.Find("Unlit/Color")).MarkGC(false);
 		RuntimeAssets.GCCollect();
 		StandIn.Engine.Step();
 		Assert.True(junk == null);
-		Assert.False(kept == null);
+		Assert.False(kept == null || unmarked == null);
 	}
 
 	[Fact]
@@ -310,6 +327,16 @@ public class ObjectsTests : EngineTest
 		UnityEngine.Object.Destroy(go);
 		StandIn.Engine.Step(2);
 		Assert.True(shadow == null);
+	}
+
+	[Fact]
+	public void RoundRectBlurIsAPixelUnderAPerspectiveCamera()
+	{
+		MakeCamera().orthographic = false;
+		var rr = new GameObject("Button").AddComponent<RoundRectMesh>();
+		StandIn.Engine.Step();
+		// 10 units ahead of a 60 degree view, 768 pixels high.
+		Assert.Equal(20f * Mathf.Tan(30f * Mathf.Deg2Rad) / 768f, rr.materialForRendering.GetFloat("_BorderBlur"), 4);
 	}
 
 	[Fact]

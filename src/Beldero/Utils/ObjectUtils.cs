@@ -706,9 +706,10 @@ namespace Beldero.Utils
 
 		public static Vector2 PixelSize(this Camera cam, Transform tfm = null)
 		{
-			Vector3 p00 = cam.ViewportToWorldPoint(new Vector3(0, 0, 0));
-			Vector3 p10 = cam.ViewportToWorldPoint(new Vector3(1f/cam.pixelWidth, 0, 0));
-			Vector3 p01 = cam.ViewportToWorldPoint(new Vector3(0, 1f/cam.pixelHeight, 0));
+			float z = tfm ? cam.WorldToScreenPoint(tfm.position).z : cam.nearClipPlane;
+			Vector3 p00 = cam.ViewportToWorldPoint(new Vector3(0, 0, z));
+			Vector3 p10 = cam.ViewportToWorldPoint(new Vector3(1f/cam.pixelWidth, 0, z));
+			Vector3 p01 = cam.ViewportToWorldPoint(new Vector3(0, 1f/cam.pixelHeight, z));
 
 			if(tfm)
 			{

@@ -54,7 +54,7 @@ namespace Beldero.Utils
 		{
 			lock(_lock) {
 				ClearList(inactive, n_inactive);
-				ClearList(active, Mathf.Min(n_active, 0));
+				ClearList(active, n_active);
 			}
 		}
 		private void ClearList(LinkedList<T> list, int n)

@@ -45,7 +45,7 @@ namespace Beldero.Utils
 			for(int i = 0; i < fields.Length; ++i) {
 				var field = fields[i];
 				if(field.FieldType.IsEnum) {
-					yield return new KeyValuePair<string, int>(field.Name, (int)field.GetRawConstantValue());
+					yield return new KeyValuePair<string, int>(field.Name, Convert.ToInt32(field.GetRawConstantValue()));
 				}
 			}
 		}
@@ -64,7 +64,7 @@ namespace Beldero.Utils
 		public static string CSharpName(Type type)
 		{
 			string name = type.Name;
-			if(!type.IsGenericType) {
+			if(!type.IsGenericType || name.IndexOf('`') < 0) {
 				return name;
 			}
 			StringBuilder sb = new StringBuilder();
@@ -92,7 +92,11 @@ namespace Beldero.Utils
 				assemblies = AppDomain.CurrentDomain.GetAssemblies();
 				assembly_types = new Type[assemblies.Length][];
 				for(int i = 0; i < assemblies.Length; ++i) {
-					assembly_types[i] = assemblies[i].GetTypes();
+					try {
+						assembly_types[i] = assemblies[i].GetTypes();
+					} catch(ReflectionTypeLoadException e) {
+						assembly_types[i] = Array.FindAll(e.Types, t => t != null);
+					}
 				}
 			}
       return assemblies;

@@ -64,7 +64,9 @@ namespace Beldero.Utils
       if(obj.GetInstanceID() >= 0) {
         return obj;
       }
-      obj.name = GC_NAME;
+      if(mark) {
+        obj.name = GC_NAME;
+      }
       return obj;
     }
   }
