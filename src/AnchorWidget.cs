@@ -131,8 +131,8 @@ public class AnchorWidget : BaseBehavior<FullSerializerSerializer> {
             if(relativeAnchorWidget)
             {
                 relativeAnchorWidget.ResizeWidget();
-                rRenderer = relativeWidget.GetComponent<Renderer>();
             }
+            rRenderer = relativeWidget.GetComponent<Renderer>();
             relativePos = relativeWidget.transform.position;
         }
 

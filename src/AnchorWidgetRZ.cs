@@ -106,8 +106,8 @@ public class AnchorWidgetRZ : BaseBehavior
 			if (anchorWidget)
 			{
 				anchorWidget.ResizeWidget();
-				rendererRelative = relativeWidget.GetComponent<Renderer>();
 			}
+			rendererRelative = relativeWidget.GetComponent<Renderer>();
 			tempPosition = relativeWidget.transform.position;
 		}
 

@@ -112,8 +112,18 @@ public class LayoutTests : EngineTest
 			var neighbour = Widget<AnchorWidget>("Neighbour", 1f, 2f);
 			neighbour.anchor = AnchorWidget.AnchorType.TopRight;
 			below.relativeWidget = neighbour.gameObject;
+			// A neighbour with a renderer but no AnchorWidget is still placed beside.
+			var plain = Widget<Transform>("Plain", 1f, 2f);
+			plain.position = new Vector3(1f, 1f, 0f);
+			var above = Widget<AnchorWidgetRZ>("Above", 1f, 2f);
+			above.anchor = AnchorWidgetRZ.AnchorType.RelativeTop;
+			var under = Widget<AnchorWidget>("Under", 1f, 2f);
+			under.anchor = AnchorWidget.AnchorType.RelativeBottom;
+			above.relativeWidget = under.relativeWidget = plain.gameObject;
 			StandIn.Engine.Step(3);
 
+			AssertAt(1f, 3f, above);
+			AssertAt(1f, -1f, under);
 			float left = -5f * size.x / size.y + 0.5f;
 			AssertAt(-left, 2f, below);
 			if (size.x == 1280)
