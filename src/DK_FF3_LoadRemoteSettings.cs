@@ -157,7 +157,7 @@ public class DK_FF3_LoadRemoteSettings : MonoBehaviour
             break;
 
             case variableType.floatType:
-                float floatValue = (float)System.Convert.ToDouble(rv.defaultValue);
+                float floatValue = (float)System.Convert.ToDouble(rv.defaultValue, System.Globalization.CultureInfo.InvariantCulture);
                 defValueFloat = floatValue;
             break;
           }

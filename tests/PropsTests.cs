@@ -48,6 +48,18 @@ public class PropsTests : EngineTest
 
 		Restart();
 		Assert.Equal("-", RunRemote("French", "7", "(en)[Hi]").text);
+
+		// A new install on a device whose locale writes decimals with a comma still reads the dotted default.
+		Restart();
+		PlayerPrefs.DeleteKey("Total/Speed");
+		var culture = System.Globalization.CultureInfo.CurrentCulture;
+		System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+		try {
+			RunRemote("English", "3", "(en)[Hello]");
+			Assert.Equal(2.5f, FsmVariables.GlobalVariables.FindFsmFloat("Total/Speed").Value);
+		} finally {
+			System.Globalization.CultureInfo.CurrentCulture = culture;
+		}
 	}
 
 	static GameObject Child(GameObject parent, string name)
