@@ -204,7 +204,7 @@ public class ScenarioStages
                 string text = Expand(args);
                 string path = Word(ref text);
                 float volume;
-                if (!float.TryParse(text, out volume)) volume = 1;
+                if (!float.TryParse(text, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out volume)) volume = 1;
                 sound = ScenarioUtils.PlaySound(path, volume);
                 if (sound == null)
                     throw new Exception("sound: cannot play '" + path + "'");
@@ -229,7 +229,7 @@ public class ScenarioStages
                     name = Word(ref text);
                 }
                 float speed;
-                if (!float.TryParse(text, out speed)) speed = 1;
+                if (!float.TryParse(text, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out speed)) speed = 1;
                 Component c = target as Component;
                 GameObject go = c != null ? c.gameObject : target as GameObject;
                 anim = ScenarioUtils.PlayWithSound(go, name, speed);

@@ -60,6 +60,24 @@ public class ScenarioTests : EngineTest
 	}
 
 	[Fact]
+	public void DottedNumbersReadTheSameOnACommaLocale()
+	{
+		var culture = System.Globalization.CultureInfo.CurrentCulture;
+		System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+		try {
+			var hero = new GameObject("Hero");
+			var animation = hero.AddComponent<Animation>();
+			Play("sound Jump 0.5", "anim Jump 0.5 &object=0").source_code.objects = new UnityEngine.Object[] { hero };
+			StandIn.Engine.Step();
+			Assert.Equal(0.5f, UnityEngine.Object.FindObjectOfType<AudioSource>().volume);
+			StandIn.Engine.Step(61);
+			Assert.Equal(0.5f, animation["Jump"].speed);
+		} finally {
+			System.Globalization.CultureInfo.CurrentCulture = culture;
+		}
+	}
+
+	[Fact]
 	public void AFailingStageIsLoggedWithItsThreadTagAndEndsItsThread()
 	{
 		Play("sound Jump", "dance", "set [after] 1");
