@@ -28,7 +28,7 @@ public class MageReviewButton : BaseOpenUrlButton
 	
 	protected override void DoTouch()
 	{
-		if (uiView != null) {
+		if (uiView == null) {
 			return;
 		}
 		uaData["action"] = "touch";

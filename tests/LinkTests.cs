@@ -115,11 +115,13 @@ public class LinkTests : EngineTest
 		Assert.Equal(2, Count(opened));
 
 		MonoBehaviour done = null;
-		var mage = Button<MageReviewButton>("RateView", 0f, m => m.doneRequestReviewHandler = p => done = p);
+		var dialog = new GameObject("RateDialog");
+		var mage = Button<MageReviewButton>("RateView", 0f, m => { m.doneRequestReviewHandler = p => done = p; m.uiView = dialog; });
 		Assert.True((app.uiViewMode & MageAppUIViewMode.ReviewView) != 0);
 		TapAndWait(mage);
 		Assert.True(Logged("Analytics MageReviewButton {action=open, sender=RateView}"));
 		Assert.Equal(3, Count(opened));
+		Assert.False(dialog);
 		Assert.Equal(2, PlayerPrefs.GetInt(ReviewRequestProxy.keyReviewPlayerPrefs));
 		UnityEngine.Object.Destroy(mage.gameObject);
 		StandIn.Engine.Step();
