@@ -211,7 +211,7 @@ public class PrjSettings : BaseScriptableObject<FullInspector.FullSerializerSeri
 	{
 		get{
 			var platform = MgUnityHelper.platform;
-			return _platformSettings[platform];
+			return _platformSettings.SafeGet (platform, _defaultSettings);
 		}
 		private set
 		{
