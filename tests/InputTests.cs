@@ -271,6 +271,27 @@ public class InputTests : EngineTest
 	}
 
 	[Fact]
+	public void J19_AMenuEmulatingTheMouseClicksTheSelectedButtonOnce()
+	{
+		MakeCamera();
+		var root = new GameObject("Menu");
+		GameObject a = MenuButton("A", -2f, 0f, root), b = MenuButton("B", 0f, 0f, root);
+		b.GetComponent<InputMTButton>().ReactToSelection = true;
+		var menu = root.AddComponent<InputMTMenu>();
+		menu.FistItem = a;
+		menu.EmulateMouse = true;
+		StandIn.Engine.Step(5);
+
+		Press(KeyCode.RightArrow);
+		Press(KeyCode.Return);
+		Assert.Equal(new[] { "A Enter", "A Down", "A Drag", "A UpAsButton", "A Up" }, got);
+		// B reacts to being selected: one click.
+		got.Clear();
+		Press(KeyCode.RightArrow);
+		Assert.Equal(new[] { "A NavigateRight", "A Exit", "B Enter", "B Down", "B Drag", "B UpAsButton", "B Up" }, got);
+	}
+
+	[Fact]
 	public void J19_SelectionWrapsWithLoopAndFollowsHardTransitionsSkippingUnselectable()
 	{
 		MakeCamera();

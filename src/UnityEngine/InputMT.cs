@@ -327,9 +327,13 @@ namespace UnityEngine
 							if(btn && btn.ReactToSelection)
 							{
 								_mouseButton0.Press();
-								TrySendMessage(menu.Selected, "OnMouseDownMT");
-								TrySendMessage(menu.Selected, "OnMouseUpAsButtonMT");
-								TrySendMessage(menu.Selected, "OnMouseUpMT");
+								// with no pointer held, the press below clicks the selected item
+								if(read_only || touch_exists)
+								{
+									TrySendMessage(menu.Selected, "OnMouseDownMT");
+									TrySendMessage(menu.Selected, "OnMouseUpAsButtonMT");
+									TrySendMessage(menu.Selected, "OnMouseUpMT");
+								}
 							}
 						}
 					}
@@ -503,9 +507,12 @@ namespace UnityEngine
 			if(!btn.ReactToDefault)
 				btnName = null;
 
+			// an emulated press on the selected item reaches it through the drag logic
+			bool direct = !menu.EmulateMouse || btn.gameObject != menu.Selected;
 			if (_BtnDown(btnName) || _BtnDown(btn.ButtonName))
 			{
-				TrySendMessage(btn.gameObject, "OnMouseDownMT");
+				if (direct)
+					TrySendMessage(btn.gameObject, "OnMouseDownMT");
 				if (menu.EmulateMouse)
 				{
 					MousePosFromBounds(btn.bounds);
@@ -515,8 +522,11 @@ namespace UnityEngine
 			if (_BtnUp(btnName) || _BtnUp(btn.ButtonName))
 			{
 
-				TrySendMessage(btn.gameObject, "OnMouseUpAsButtonMT");
-				TrySendMessage(btn.gameObject, "OnMouseUpMT");
+				if (direct)
+				{
+					TrySendMessage(btn.gameObject, "OnMouseUpAsButtonMT");
+					TrySendMessage(btn.gameObject, "OnMouseUpMT");
+				}
 				if (menu.EmulateMouse)
 				{
 					MousePosFromBounds(btn.bounds);
