@@ -39,8 +39,8 @@ public class AlphaController : MonoBehaviour {
 		}
 		
 		// material gives this object its own copy; sharedMaterial changes every object that uses
-		// it.
-		var mat = useSharedMaterial ? _rnd.sharedMaterial : _rnd.material;
+		// it. In edit mode no copy is made.
+		var mat = useSharedMaterial || !Application.isPlaying ? _rnd.sharedMaterial : _rnd.material;
 		if( mat == null ) {
 			return;
 		}
