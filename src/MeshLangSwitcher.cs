@@ -46,13 +46,11 @@ public class MeshLangSwitcher : BaseLangSwitcher {
 			Mesh mesh = Resources.Load<Mesh> (uri);
 			if (mesh == null){
 				// fallback
-				value = "uni";
-				uri = _suffixMeshUri + value + "_mesh";
+				uri = _suffixMeshUri + "uni" + "_mesh";
 				mesh = Resources.Load<Mesh> (uri);
 				if (mesh == null) {
 					// fallback
-					value = AppSettings.instance.ui.defaultLangStr;
-					uri = _suffixMeshUri + value + "_mesh";
+					uri = _suffixMeshUri + AppSettings.instance.ui.defaultLangStr + "_mesh";
 					mesh = Resources.Load<Mesh> (uri);
 				}
 			} 

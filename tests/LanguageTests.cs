@@ -104,5 +104,10 @@ public class LanguageTests : EngineTest
 		// French has no texture, mesh, object or position of its own.
 		state.currentLang = MageAppUILang.fr;
 		seen("Flag_uni", "en", true, Vector3.zero, false);
+		// Textures but no meshes: the mesh fallback leaves the texture's language alone.
+		var flat = Drawn("Flag");
+		flat.gameObject.AddComponent<MeshLangSwitcher>();
+		state.currentLang = MageAppUILang.ru;
+		Assert.Equal("Flag_ru", flat.material.mainTexture.name);
 	}
 }
