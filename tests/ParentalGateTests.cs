@@ -73,7 +73,11 @@ public class ParentalGateTests : EngineTest
 		}
 		else
 		{
-			Open(MageAppUILang.en, s => s.CreateUIView2(p => passed = p, app.uiContainer, p => heard.Add("rejected")));
+			var holder = new GameObject("Holder");
+			holder.transform.parent = app.uiContainer.transform;
+			holder.transform.localPosition = new Vector3(2f, 1f, 0f);
+			Open(MageAppUILang.en, s => s.CreateUIView2(p => passed = p, holder, p => heard.Add("rejected")));
+			Assert.Equal(Vector3.back, view.transform.localPosition);
 			Touches(500f, TouchPhase.Began);
 			Touches(450f, TouchPhase.Moved);
 			Touches(300f, TouchPhase.Moved);
