@@ -379,7 +379,7 @@ public class AppSettings : BaseScriptableObject< FullSerializerSerializer >
             get {
                 if ( null == _shortBundleIds )
                     __InitShortBundlesId ();
-                if ( !_usingLiteFullModel || _activeAppType != MageAppType.freemium )
+                if ( _usingLiteFullModel || _activeAppType != MageAppType.freemium )
                     return _shortBundleIds [ MageAppType.paid ];
                 return _shortBundleIds [ MageAppType.freemium ];
             }
