@@ -163,7 +163,11 @@ public class AppSettings : BaseScriptableObject< FullSerializerSerializer >
         [ InspectorMargin   ( 8 ) ]
         [ InspectorDivider  ]
         public string shortBundleId {
-            get { return _shortBundleIds [ _activeAppType ]; }
+            get {
+                if ( null == _shortBundleIds )
+                    __InitShortBundlesId ();
+                return _shortBundleIds [ _activeAppType ];
+            }
             private set { _shortBundleIds [ _activeAppType ] = value; }
         }
         #endregion
