@@ -141,9 +141,9 @@ public class ActiveUIView : ButtonWidget
 
                 if(this.makeActive)
                 {
+                    this._appState.uiViewMode = (MageAppUIViewMode)((int)this._appState.uiViewMode & ~(int)this.modeUIView);
                     if (Messenger.eventTable.ContainsKey("MageAppUIViewEvent.CancelCreateUIView"))
                     {
-                        this._appState.uiViewMode = (MageAppUIViewMode)((int)this._appState.uiViewMode & ~(int)this.modeUIView);
                         Messenger.Broadcast<MageAppUIViewMode>("MageAppUIViewEvent.CancelCreateUIView", this.modeUIView);
                     }
                 }

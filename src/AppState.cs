@@ -501,12 +501,12 @@ public class AppState : GlobalSingletonBehaviour<AppState>
 		}
 	}
 
-	[Obsolete("use property isShowUIView")]
+	[Obsolete("use property isShowDummyView")]
 	public bool IsShowDummyView
 	{
 		get 
 		{ 
-			return isShowUIView;
+			return isShowDummyView;
 		}
 	}
 

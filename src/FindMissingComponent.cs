@@ -18,8 +18,8 @@ public class FindMissingComponent : MonoBehaviour
         missingComponents.Clear();
         foreach (GameObject go in SceneManager.GetActiveScene().GetRootGameObjects())
         {
-            // Includes the root itself; the default overload skips inactive objects.
-            foreach (var t in go.GetComponentsInChildren<Transform>())
+            // Includes the root itself and inactive objects.
+            foreach (var t in go.GetComponentsInChildren<Transform>(true))
                 foreach (Component c in t.GetComponents<Component>())
                 {
 

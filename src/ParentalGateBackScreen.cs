@@ -1,6 +1,6 @@
 using UnityEngine;
 
-[DisallowMultipleComponent, RequireComponent(typeof(Material))]
+[DisallowMultipleComponent, RequireComponent(typeof(Renderer))]
 public class ParentalGateBackScreen : MonoBehaviour
 {
     private void Awake()

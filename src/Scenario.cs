@@ -109,7 +109,7 @@ public class ScenarioEntry {
   }
 
   private string TableProcssorEscape(string text){
-    if (text.Contains("\"") || text.Contains("\r") || text.Contains("\n")){
+    if (text.Contains("\"") || text.Contains("\r") || text.Contains("\n") || text.Contains("\t")){
       text = '"' + text.Replace("\"", "\"\"") + '"';
     }
     return text;

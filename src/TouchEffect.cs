@@ -35,6 +35,7 @@ public class TouchEffect : MonoBehaviour
             if (_touchGO != null)
             {
                 StartCoroutine(DestroyTouchGO(_touchGO, 0.5f));
+                _touchGO = null;
             }
         }
     }
