@@ -163,7 +163,11 @@ public class AppSettings : BaseScriptableObject< FullSerializerSerializer >
         [ InspectorMargin   ( 8 ) ]
         [ InspectorDivider  ]
         public string shortBundleId {
-            get { return _shortBundleIds [ _activeAppType ]; }
+            get {
+                if ( null == _shortBundleIds )
+                    __InitShortBundlesId ();
+                return _shortBundleIds [ _activeAppType ];
+            }
             private set { _shortBundleIds [ _activeAppType ] = value; }
         }
         #endregion
@@ -379,7 +383,7 @@ public class AppSettings : BaseScriptableObject< FullSerializerSerializer >
             get {
                 if ( null == _shortBundleIds )
                     __InitShortBundlesId ();
-                if ( !_usingLiteFullModel || _activeAppType != MageAppType.freemium )
+                if ( _usingLiteFullModel || _activeAppType != MageAppType.freemium )
                     return _shortBundleIds [ MageAppType.paid ];
                 return _shortBundleIds [ MageAppType.freemium ];
             }
