@@ -37,7 +37,7 @@ public class ParentalGateControllerUni : BaseParentalGateController
 
     private void Awake()
     {
-        Random.InitState((int)Time.time);
+        Random.InitState(System.Environment.TickCount);
 
         GlobalSingletonBehaviour<AppState>.instance.uiViewMode |= MageAppUIViewMode.ParentalGateView;
 
