@@ -46,11 +46,13 @@ public class MeshLangSwitcher : BaseLangSwitcher {
 			Mesh mesh = Resources.Load<Mesh> (uri);
 			if (mesh == null){
 				// fallback
-				uri = _suffixMeshUri + "uni" + "_mesh";
+				string meshValue = "uni";
+				uri = _suffixMeshUri + meshValue + "_mesh";
 				mesh = Resources.Load<Mesh> (uri);
 				if (mesh == null) {
 					// fallback
-					uri = _suffixMeshUri + AppSettings.instance.ui.defaultLangStr + "_mesh";
+					meshValue = AppSettings.instance.ui.defaultLangStr;
+					uri = _suffixMeshUri + meshValue + "_mesh";
 					mesh = Resources.Load<Mesh> (uri);
 				}
 			} 
