@@ -131,7 +131,7 @@ public class AppState : GlobalSingletonBehaviour<AppState>
 
 		old_ver = _localPrefs["firstRunApp"];
 		if (string.IsNullOrEmpty(old_ver)) {
-			_localPrefs["firstRunApp"] = now.ToString("yyyy.MM.dd HH:mm:ss.fff");
+			_localPrefs["firstRunApp"] = now.ToString(MgFormatHelper.utcDateTimeFormat);
 		}
 
 		old_ver = _localPrefs["curVer"];
@@ -139,7 +139,7 @@ public class AppState : GlobalSingletonBehaviour<AppState>
 		// 1.2 to 1.3 stamps firstRunCurVer with now, while firstRunApp keeps its first value.
 		if (string.IsNullOrEmpty(old_ver) || old_ver != new_ver) {
 			_localPrefs["curVer"] = new_ver;
-			_localPrefs["firstRunCurVer"] = now.ToString("yyyy.MM.dd HH:mm:ss.fff");
+			_localPrefs["firstRunCurVer"] = now.ToString(MgFormatHelper.utcDateTimeFormat);
 		}
 
 		DateTimeOffset firstRunApp = MgUnityExtension.ToUtcDateTime(_localPrefs["firstRunApp"]);
