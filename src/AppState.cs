@@ -122,22 +122,22 @@ public class AppState : GlobalSingletonBehaviour<AppState>
 		// exactly.
 		DateTimeOffset now = DateTimeOffset.UtcNow;
 		string new_ver = _appSettings.appInfo.bundleVersion;
-		string old_ver = _localPrefs["firstVer"];
+		string stored = _localPrefs["firstVer"];
 		// firstVer is written only on the first run that finds it empty, so it keeps the version
 		// the app was first installed with.
-		if (string.IsNullOrEmpty(old_ver)) {
+		if (string.IsNullOrEmpty(stored)) {
 			_localPrefs["firstVer"] = new_ver;
 		}
 
-		old_ver = _localPrefs["firstRunApp"];
-		if (string.IsNullOrEmpty(old_ver)) {
+		stored = _localPrefs["firstRunApp"];
+		if (string.IsNullOrEmpty(stored)) {
 			_localPrefs["firstRunApp"] = now.ToString(MgFormatHelper.utcDateTimeFormat);
 		}
 
-		old_ver = _localPrefs["curVer"];
+		stored = _localPrefs["curVer"];
 		// A bundle version that differs from the stored one rewrites both records: an update from
 		// 1.2 to 1.3 stamps firstRunCurVer with now, while firstRunApp keeps its first value.
-		if (string.IsNullOrEmpty(old_ver) || old_ver != new_ver) {
+		if (string.IsNullOrEmpty(stored) || stored != new_ver) {
 			_localPrefs["curVer"] = new_ver;
 			_localPrefs["firstRunCurVer"] = now.ToString(MgFormatHelper.utcDateTimeFormat);
 		}
@@ -560,8 +560,8 @@ public class AppState : GlobalSingletonBehaviour<AppState>
 				{
 					sysLang = _appSettings.ui.defaultLang != MageAppUILang.none ? _appSettings.ui.defaultLang : MageAppUILang.en;
 				}
-				var uisetting = _appSettings.ui.supportedLang;
-				if (uisetting.ContainsKey(sysLang) && uisetting[sysLang])
+				var supportedLang = _appSettings.ui.supportedLang;
+				if (supportedLang.ContainsKey(sysLang) && supportedLang[sysLang])
 				{
 					return sysLang;
 				}
