@@ -90,8 +90,8 @@ public class AudioModeButton : ButtonWidget {
 			GameObject go = Resources.Load(uriAudioObject) as GameObject;
 			if(go!=null)
 			{
-				string nameAct = "_fvtAuto_"+go.name;
-				go = Instantiate (go) as GameObject;
+				string nameAct = AppConfig.prefixFVTAutoObject+go.name;
+				go = Instantiate (go);
 				go.name = nameAct;
 				DontDestroyOnLoad (go);
 				_audio = go.GetComponent<AudioSource>();
