@@ -98,7 +98,7 @@ public class AddKaplya : MonoBehaviour
                 Color colorCur = gryaz.GetComponent<Renderer>().material.color;
                 // For example, 65 hits give alpha 0.5, and from 130 hits on the alpha is 0 or
                 // below.
-                colorCur.a = ((float)1 - (float)countPercentage / 130f);
+                colorCur.a = (1 - countPercentage / 130f);
                 gryaz.GetComponent<Renderer>().material.color = colorCur;
                 coll = null;
             }
