@@ -49,8 +49,8 @@ public class AddKaplya : MonoBehaviour
     }
 
     GameObject gryaz;
-    GameObject g1;
-    GameObject g2;
+    GameObject child;
+    GameObject grandchild;
     GameObject g3;
 
     // Update is called once per frame
@@ -81,17 +81,17 @@ public class AddKaplya : MonoBehaviour
 
             if (coll.gameObject)
             {
-                g1 = coll.gameObject.transform.GetChild(0).gameObject;
+                child = coll.gameObject.transform.GetChild(0).gameObject;
             }
 
-            if (g1)
+            if (child)
             {
-                g2 = g1.transform.GetChild(0).gameObject;
+                grandchild = child.transform.GetChild(0).gameObject;
             }
 
-            if (g2)
+            if (grandchild)
             {
-                gryaz = g2.transform.GetChild(0).gameObject;
+                gryaz = grandchild.transform.GetChild(0).gameObject;
             }
             if (gryaz)
             { 
