@@ -90,11 +90,11 @@ public class AnchorWidgetRZ : BaseBehavior
 			aspect = MageAppAspectRatio.AspectOthers;
 		}
 		
-		Vector3 oOffset = offset[aspect];
+		Vector3 internalOffset = offset[aspect];
 
 		Vector3 _position = transform.position;
 
-		Vector3 tempPosition = Vector3.zero;
+		Vector3 relativePosition = Vector3.zero;
 
 		AnchorWidget anchorWidget = null;
 
@@ -108,7 +108,7 @@ public class AnchorWidgetRZ : BaseBehavior
 				anchorWidget.ResizeWidget();
 			}
 			rendererRelative = relativeWidget.GetComponent<Renderer>();
-			tempPosition = relativeWidget.transform.position;
+			relativePosition = relativeWidget.transform.position;
 		}
 
 		if (rendererThis)
@@ -181,16 +181,16 @@ public class AnchorWidgetRZ : BaseBehavior
 			case AnchorWidgetRZ.AnchorType.RelativeLeft:
 				if (relativeWidget && rendererRelative)
 				{
-					_position.x = tempPosition.x + 0.5f * (rendererRelative.bounds.size.x + rendererThis.bounds.size.x);
-					_position.y = tempPosition.y;
+					_position.x = relativePosition.x + 0.5f * (rendererRelative.bounds.size.x + rendererThis.bounds.size.x);
+					_position.y = relativePosition.y;
 				}
 	
 				break;
 			case AnchorWidgetRZ.AnchorType.RelativeRight:
 				if (relativeWidget && rendererRelative)
 				{
-					_position.x = tempPosition.x - 0.5f * (rendererRelative.bounds.size.x + rendererThis.bounds.size.x);
-					_position.y = tempPosition.y;
+					_position.x = relativePosition.x - 0.5f * (rendererRelative.bounds.size.x + rendererThis.bounds.size.x);
+					_position.y = relativePosition.y;
 				}
 
 				break;
@@ -198,16 +198,16 @@ public class AnchorWidgetRZ : BaseBehavior
 			case AnchorWidgetRZ.AnchorType.RelativeBottom:
 				if (relativeWidget && rendererRelative)
 				{
-					_position.x = tempPosition.x;
-					_position.y =  tempPosition.y- 0.5f * (rendererRelative.bounds.size.y + rendererThis.bounds.size.y);				
+					_position.x = relativePosition.x;
+					_position.y =  relativePosition.y- 0.5f * (rendererRelative.bounds.size.y + rendererThis.bounds.size.y);				
 				}
 				
 				break;
 			case AnchorWidgetRZ.AnchorType.RelativeTop:
 				if (relativeWidget && rendererRelative)
 				{
-					_position.x = tempPosition.x;
-					_position.y =  tempPosition.y + 0.5f * (rendererRelative.bounds.size.y + rendererThis.bounds.size.y);				
+					_position.x = relativePosition.x;
+					_position.y =  relativePosition.y + 0.5f * (rendererRelative.bounds.size.y + rendererThis.bounds.size.y);				
 				}
 				break;			
 			}
@@ -217,7 +217,7 @@ public class AnchorWidgetRZ : BaseBehavior
 
 		
 		transform.position = _position;
-		transform.localPosition = transform.localPosition + oOffset;
+		transform.localPosition = transform.localPosition + internalOffset;
 		if (applyScaleCoef) {
 			aspect = MgCommonUtils.GetAspectRatio(WorkCamera);
 			if (!scaleCoef.ContainsKey(aspect)) {
