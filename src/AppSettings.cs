@@ -721,9 +721,9 @@ public class AppSettings : BaseScriptableObject< FullSerializerSerializer >
                         _supportedLang = new Dictionary< MageAppUILang, bool > ();
 
                     var mageEnu = typeof ( MageAppUILang ).GetEnumValues ();
-                    foreach ( MageAppUILang kL in mageEnu ) {
-                        if ( !_supportedLang.ContainsKey ( kL ) ) {
-                            _supportedLang.Add ( kL, false );
+                    foreach ( MageAppUILang lang in mageEnu ) {
+                        if ( !_supportedLang.ContainsKey ( lang ) ) {
+                            _supportedLang.Add ( lang, false );
                         }
                     }
                     _supportedLang [ MageAppUILang.en ] = true;
