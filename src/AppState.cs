@@ -336,13 +336,13 @@ public class AppState : GlobalSingletonBehaviour<AppState>
 			// scene change the container is looked up again under the current main camera.
 			if (_uiContainer == null)
 			{
-				_uiContainer = Camera.main.gameObject.FindChild("UIContainer");
+				_uiContainer = Camera.main.gameObject.FindChild(AppConfig.nameUIContainer);
 				if (_uiContainer == null && forceCreateUIContainer)
 				{
 					// A created container sits at uiContainerLocalPos under the main camera, 10
 					// units along its forward axis by default, with unit scale and an
 					// AdaptUIContainer component.
-					_uiContainer = new GameObject("UIContainer");
+					_uiContainer = new GameObject(AppConfig.nameUIContainer);
 					_uiContainer.transform.parent = Camera.main.transform;
 					_uiContainer.transform.localPosition = uiContainerLocalPos;
 					_uiContainer.transform.localScale = Vector3.one;
