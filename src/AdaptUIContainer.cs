@@ -6,7 +6,7 @@ public class AdaptUIContainer : MonoBehaviour {
     [HeaderAttribute("Камера, к которой привязан scale & pos.")]
     public Camera workCamera; 
 
-    public float baseUICamSize =  768; 
+    public float baseUICamSize =  MgCommonUtils.baseOrtographicSizeToUI; 
 
     public float sensitivityCamSize = 0.1f;
 
