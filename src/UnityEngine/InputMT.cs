@@ -213,8 +213,8 @@ namespace UnityEngine
 			moveX					= AxisSign("Horizontal");
 			moveY					= AxisSign("Vertical");
 
-			bool press_left			= moveX != 0 & moveX != moveX_prev;
-			bool press_bottom		= moveY != 0 & moveY != moveY_prev;
+			bool press_x			= moveX != 0 & moveX != moveX_prev;
+			bool press_y			= moveY != 0 & moveY != moveY_prev;
 
 			bool any_key			= AnyKey;
 			bool any_key_press		= any_key != any_key_prev;
@@ -241,14 +241,14 @@ namespace UnityEngine
 					menu.OnActivation();
 
 				float time = Time.realtimeSinceStartup;
-				if(press_left | press_bottom)
+				if(press_x | press_y)
 				{
 					if(time > last_navigation_time + min_navigation_delay)
 						last_navigation_time = time;
 					else
 					{
-						press_left = false;
-						press_bottom = false;
+						press_x = false;
+						press_y = false;
 					}
 				}
 
@@ -260,12 +260,12 @@ namespace UnityEngine
 						menu.RepeatTime,
 						min_navigation_delay);
 
-					press_left		= moveX != 0;
-					press_bottom	= moveY != 0;
+					press_x		= moveX != 0;
+					press_y	= moveY != 0;
 				}
 
 				// navigate
-				if(any_key_press | (press_left | press_bottom))
+				if(any_key_press | (press_x | press_y))
 				{
 					Bounds total_bounds = default(Bounds);
 					bool bounds_init	= false;
@@ -284,18 +284,18 @@ namespace UnityEngine
 							}
 						});
 
-					if(((press_left | press_bottom) & bounds_init) &&
+					if(((press_x | press_y) & bounds_init) &&
 						!drag_obj)
 					{
 						GameObject new_selected = MoveSelection(
 							menu,
 							total_bounds,
-							press_left,
-							press_bottom);
+							press_x,
+							press_y);
 
 						GameObject prev_selected = menu.Selected;
 
-						if(press_left)
+						if(press_x)
 						{
 							TrySendMessage(
 								menu.Selected,
@@ -304,7 +304,7 @@ namespace UnityEngine
 								"MT");
 						}
 
-						if(press_bottom)
+						if(press_y)
 						{
 							TrySendMessage(
 								menu.Selected,
