@@ -101,18 +101,15 @@ public class DK_FF3_LoadRemoteSettings : MonoBehaviour
             switch(rv.varType)
             {
                 case variableType.intType:
-                    int intValue = defValueInt;
-                    PlayerPrefs.SetInt("Total/"+ rv.RemoteVariableName, intValue);
+                    PlayerPrefs.SetInt("Total/"+ rv.RemoteVariableName, defValueInt);
                 break;
 
                 case variableType.stringType:
-                    string stringValue = defValueString;
-                    PlayerPrefs.SetString("Total/"+ rv.RemoteVariableName, stringValue);
+                    PlayerPrefs.SetString("Total/"+ rv.RemoteVariableName, defValueString);
                 break;
 
                 case variableType.floatType:
-                    float floatValue = defValueFloat;
-                    PlayerPrefs.SetFloat("Total/"+ rv.RemoteVariableName, floatValue);
+                    PlayerPrefs.SetFloat("Total/"+ rv.RemoteVariableName, defValueFloat);
                 break;
               }
         }
@@ -147,18 +144,15 @@ public class DK_FF3_LoadRemoteSettings : MonoBehaviour
         switch(rv.varType)
         {
             case variableType.intType:
-                int intValue = System.Convert.ToInt32(rv.defaultValue);
-                defValueInt = intValue;
+                defValueInt = System.Convert.ToInt32(rv.defaultValue);
             break;
 
             case variableType.stringType:
-                string stringValue = rv.defaultValue;
-                defValueString = stringValue;
+                defValueString = rv.defaultValue;
             break;
 
             case variableType.floatType:
-                float floatValue = (float)System.Convert.ToDouble(rv.defaultValue, System.Globalization.CultureInfo.InvariantCulture);
-                defValueFloat = floatValue;
+                defValueFloat = (float)System.Convert.ToDouble(rv.defaultValue, System.Globalization.CultureInfo.InvariantCulture);
             break;
           }
     }
