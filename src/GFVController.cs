@@ -17,7 +17,7 @@ public class GFVController : GlobalSingletonBehaviour<GFVController> {
 		if (template == null) { 
 			return false;
 		}
-		_gfvUIViewInstance = (GameObject)Instantiate(template);
+		_gfvUIViewInstance = Instantiate(template);
 
 		_gfvUIViewMode = AppSettings.instance.iap.getFullVersionViewMode;
 		GlobalSingletonBehaviour<AppState>.instance.uiViewMode |= _gfvUIViewMode;
@@ -34,8 +34,7 @@ public class GFVController : GlobalSingletonBehaviour<GFVController> {
 
 	void OnCreateUIView(GameObject parentUIView, GameObject sender = null)
 	{
-		var rslt = CreateUIView(parentUIView, sender);
-		Messenger.Broadcast<bool>("mg_gfvShowUIView", rslt);
+		Messenger.Broadcast<bool>("mg_gfvShowUIView", CreateUIView(parentUIView, sender));
 	}
 
 	bool _isClosing = false;

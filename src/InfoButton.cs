@@ -70,7 +70,7 @@ public class InfoButton : ButtonWidget
         GameObject prefInfoUIView = Resources.Load(infoUIViewPath) as GameObject;
         if (prefInfoUIView == null) return false;
 
-        GameObject cloneInfoUIView = GameObject.Instantiate(prefInfoUIView) as GameObject;
+        GameObject cloneInfoUIView = GameObject.Instantiate(prefInfoUIView);
         GlobalSingletonBehaviour<AppState>.instance.uiViewMode |= infoSettings.infoUIViewMode;
         cloneInfoUIView.name = prefInfoUIView.name;
 
