@@ -105,13 +105,13 @@ public class DebugGUI : MonoBehaviourSingleton<DebugGUI>
 
   public static void NinjaLog (object message, UnityEngine.Object context = null)
   {
-    bool log = LoggingEnabled;
+    bool wasEnabled = LoggingEnabled;
     LoggingEnabled = false;
     if (UnityEngine.Debug.isDebugBuild)
     {
       UnityEngine.Debug.Log (message, context);
     }
-    LoggingEnabled = log;
+    LoggingEnabled = wasEnabled;
   }
 
   #region GUI Windows
@@ -186,10 +186,10 @@ public class DebugGUI : MonoBehaviourSingleton<DebugGUI>
       List<GuiWindow> ew = debug_gui.extraWindows;
       for (int i = 0; i < ew.Count; i++)
       {
-        GuiWindow wnd2 = ew [i];
-        if (GUILayout.Button (wnd2.title))
+        GuiWindow extraWnd = ew [i];
+        if (GUILayout.Button (extraWnd.title))
         {
-          wnd2.Show ();
+          extraWnd.Show ();
         }
       }
 
