@@ -84,11 +84,11 @@ public class FVTSwitchAppController : GlobalSingletonBehaviour<FVTSwitchAppContr
 			&& !item.gameObject.name.StartsWith("_autoGlobal_")
 		)).Select(item => item.gameObject);
 		if (objs != null) {
-			var istobj = objs.ToArray ();
-			for (int i = 0; i < istobj.Length; i++) {
-				istobj[i].SetActive(false);
-				GameObject.Destroy(istobj[i]);
-				istobj [i] = null;
+			var roots = objs.ToArray ();
+			for (int i = 0; i < roots.Length; i++) {
+				roots[i].SetActive(false);
+				GameObject.Destroy(roots[i]);
+				roots [i] = null;
 			}
 		}
 	}
