@@ -44,10 +44,7 @@ public class MageLogoController : MonoBehaviour {
 		_thisAnim = null;
 		_errorMessage = null;
 
-		var isLoadingLevelcheck = false;
-
-		if(_isLoadingLevel != isLoadingLevelcheck)
-			_isLoadingLevel = isLoadingLevelcheck;
+		_isLoadingLevel = false;
 		
 		_thisAnim = GetComponent<Animation>();
 		
