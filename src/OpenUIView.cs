@@ -113,7 +113,7 @@ public class OpenUIView : ButtonWidget {
 		bool isShow = _handleView!=null;
 
 		if (isShow) {
-			GameObject uiview = Instantiate(_handleView) as GameObject;
+			GameObject uiview = Instantiate(_handleView);
 			if(UIContainer){
 				uiview.transform.parent = UIContainer.transform;
 				uiview.transform.localPosition = positionUIView;

@@ -55,7 +55,7 @@ public class TouchEffect : MonoBehaviour
         pos = new Vector3(pos.x, pos.y, 5);
         effectTouch.transform.position = pos;
 
-        _touchGO = Instantiate(effectTouch) as GameObject;
+        _touchGO = Instantiate(effectTouch);
         _touchGO.transform.parent = gameObject.transform;
         _touchGO.transform.position = pos;
         _touchGO.SetActive(true);
