@@ -73,20 +73,20 @@ public class MeshLangSwitcher : BaseLangSwitcher {
 			if (_renderer != null) {
 				Material material = _renderer.material;
 				uri = _suffixTextureUri + value;
-				Texture2D text = Resources.Load<Texture2D> (uri);
-				if (text == null && value != "uni") {
+				Texture2D texture = Resources.Load<Texture2D> (uri);
+				if (texture == null && value != "uni") {
 					//-- если нет перевода, то грузим uni
 					value = "uni";
 					uri = _suffixTextureUri + value;
-					text = Resources.Load<Texture2D> (uri);
-					if (text == null) {
+					texture = Resources.Load<Texture2D> (uri);
+					if (texture == null) {
 						// fallback
 						value = AppSettings.instance.ui.defaultLangStr;
 						uri = _suffixTextureUri + value;
-						text = Resources.Load<Texture2D> (uri);
+						texture = Resources.Load<Texture2D> (uri);
 					}
 				}
-				material.mainTexture = text;
+				material.mainTexture = texture;
 				//текстуры прозрачности (опция)
 				string shaderProp = string.Empty;
 				for (int i = 0; i < AppConfig.propAlphaTextureInShader.Length; i++) {
@@ -98,8 +98,8 @@ public class MeshLangSwitcher : BaseLangSwitcher {
 				if (!string.IsNullOrEmpty (shaderProp)) {
 					//грузим _Alpha-текстуру для нужного языка
 					uri = _suffixTextureUri + value + "_Alpha";
-					text = Resources.Load<Texture2D>(uri);	//если её нет, то всё равно загружаем !
-					material.SetTexture(shaderProp, text);
+					texture = Resources.Load<Texture2D>(uri);	//если её нет, то всё равно загружаем !
+					material.SetTexture(shaderProp, texture);
 				}
 			}
 		}
