@@ -23,9 +23,9 @@ public static class ScenarioUtils {
 		
 	public static AnimBasic PlayWithSound(GameObject obj, string anim_name, float anim_speed = 1, bool speed_is_time = false, WrapMode wrap_mode = WrapMode.Default, float sound_volume = 1, bool unhide = false, float? time_start = null) {
 		if (!speed_is_time) { anim_speed *= AnimSpeed; }
-		var test = Anim.PlayWithSound(obj, anim_name, anim_speed, speed_is_time, wrap_mode, sound_volume, time_start, true);
-		if (test == null) { return null; }
+		var anim = Anim.PlayWithSound(obj, anim_name, anim_speed, speed_is_time, wrap_mode, sound_volume, time_start, true);
+		if (anim == null) { return null; }
 		if (unhide) { ObjectUtils.EnableAllComponents(obj, true, false, true, true); }
-		return test;
+		return anim;
 	}
 }
