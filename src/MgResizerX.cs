@@ -3,7 +3,7 @@ using Mage;
 
 public class MgResizerX : MonoBehaviour {
 
-	float baseUICamSize = 768;
+	float baseUICamSize = MgCommonUtils.baseOrtographicSizeToUI;
 	float baseUIScale = 1.5f;
 	public Camera workCamera;
 	public MageAppAspectRatio[] aspectPosCorrect;
@@ -20,7 +20,7 @@ public class MgResizerX : MonoBehaviour {
 
 	void Awake () {
 		Vector3 pos;
-		Vector3 scal;
+		Vector3 scale;
 		MageAppAspectRatio aspect = AppState.instance.aspect;
 
 		GetBaseCamSize();
@@ -41,13 +41,13 @@ public class MgResizerX : MonoBehaviour {
 		//корректировка масштаба
 		if(aspectScaleCorrect!=null){
 
-			float scl = workCamera.aspect/baseUIScale;
+			float scaleFactor = workCamera.aspect/baseUIScale;
 
 			for (int i = 0; i <  aspectScaleCorrect.Length; i++) {
 				if (aspect== aspectScaleCorrect[i]) {
-					scal = transform.localScale;
-					scal.x = scl*scal.x;
-					transform.localScale = scal;
+					scale = transform.localScale;
+					scale.x = scaleFactor*scale.x;
+					transform.localScale = scale;
 					break;
 				}
 			}
