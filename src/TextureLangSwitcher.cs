@@ -34,9 +34,7 @@ public class TextureLangSwitcher : BaseLangSwitcher
         }
         else
         {
-            _suffixTextureUri = splitPlatform
-                ? rootLocation + "/" + name + "_"
-                : rootLocation + "/" + name + "_";
+            _suffixTextureUri = rootLocation + "/" + name + "_";
         }
     }
 
