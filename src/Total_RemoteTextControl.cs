@@ -6,7 +6,7 @@ public class Total_RemoteTextControl : MonoBehaviour
 {
     public string RemoteVariableName;
     Dictionary<string, string> textsByLanguage = new Dictionary<string, string> ();
-    string s;
+    string currentLanguageText;
 
     void Start()
     {
@@ -18,7 +18,7 @@ public class Total_RemoteTextControl : MonoBehaviour
             for (int i = 0; i < results.Length - 1; i += 2) {
                 textsByLanguage.Add(results[i].Trim(new[] { '(', ')' }), results[i + 1]);
             }
-            if (textsByLanguage.TryGetValue (LocalizationManager.CurrentLanguageCode, out s))
+            if (textsByLanguage.TryGetValue (LocalizationManager.CurrentLanguageCode, out currentLanguageText))
             {
                 if (GetComponent<TMPro.TextMeshPro>())
                     GetComponent<TMPro.TextMeshPro>().text = getDictionaryValue(LocalizationManager.CurrentLanguageCode, textsByLanguage);
