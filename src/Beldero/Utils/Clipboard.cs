@@ -49,12 +49,12 @@ namespace Beldero.Utils {
         /// on the first call that needs it.
         /// </summary>
         static void InitCopyBufferProperty() {
-            BindingFlags BindingFlags
+            BindingFlags flags
                 = BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public;
             systemCopyBufferProperty =
                 typeof(GUIUtility).GetProperty(
                     "systemCopyBuffer",
-                    BindingFlags
+                    flags
                 );
         }
     }

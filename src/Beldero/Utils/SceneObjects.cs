@@ -18,9 +18,9 @@ namespace Beldero.Utils
 				var objects = Resources.FindObjectsOfTypeAll<T>();
 				for (int i = 0; i < objects.Length; i++)
 				{
-					T go = objects[i];
-					if(go && ((go.hideFlags & NonSceneHideFlags) == 0))
-					{ yield return go; }
+					T comp = objects[i];
+					if(comp && ((comp.hideFlags & NonSceneHideFlags) == 0))
+					{ yield return comp; }
 				}
 			}
 			else
@@ -29,8 +29,8 @@ namespace Beldero.Utils
 				{
 					for (int i = 0; i < objects.Length; i++)
 					{
-						T go = objects[i];
-						if(go) { yield return go; }
+						T comp = objects[i];
+						if(comp) { yield return comp; }
 					}
 				}
 			}
@@ -115,13 +115,13 @@ namespace Beldero.Utils
 			}
 			else
 			{
-				T firstEnabled = null;
+				T first = null;
 				foreach (var comp in SceneObjects.Components<T>(include_inactive))
 				{
 					if(ObjectUtils.IsComponentEnabled(comp, true)) { return comp; }
-					if(!firstEnabled) { firstEnabled = comp; }
+					if(!first) { first = comp; }
 				}
-				return firstEnabled;
+				return first;
 			}
 		}
 	}
