@@ -277,13 +277,13 @@ public class RoundRect {
 		Vector2 margin2 = Vector2.Scale(Vector2.one - pivot, expand_size);
 
 		Vector2 scale = new Vector2(expand_size.x / size.x, expand_size.y / size.y);
-		Vector2 texX = new Vector2(-0.5f * scale.x, -0.5f * scale.y), texY = new Vector2(0.5f * scale.x, 0.5f * scale.y);
+		Vector2 texMin = new Vector2(-0.5f * scale.x, -0.5f * scale.y), texMax = new Vector2(0.5f * scale.x, 0.5f * scale.y);
 
 		vh.Clear();
-		vh.AddVert(new Vector3(margin.x, margin.y), color, new Vector2(texX.x, texX.y));
-		vh.AddVert(new Vector3(margin.x, margin2.y), color, new Vector2(texX.x, texY.y));
-		vh.AddVert(new Vector3(margin2.x, margin2.y), color, new Vector2(texY.x, texY.y));
-		vh.AddVert(new Vector3(margin2.x, margin.y), color, new Vector2(texY.x, texX.y));
+		vh.AddVert(new Vector3(margin.x, margin.y), color, new Vector2(texMin.x, texMin.y));
+		vh.AddVert(new Vector3(margin.x, margin2.y), color, new Vector2(texMin.x, texMax.y));
+		vh.AddVert(new Vector3(margin2.x, margin2.y), color, new Vector2(texMax.x, texMax.y));
+		vh.AddVert(new Vector3(margin2.x, margin.y), color, new Vector2(texMax.x, texMin.y));
 
 		vh.AddVert(total_rect.min, color, Vector2.zero);
 		vh.AddVert(total_rect.max, color, Vector2.zero);
@@ -314,7 +314,7 @@ public class RoundRect {
 		Vector2 margin2 = Vector2.Scale(Vector2.one - pivot, expand_size);
 
 		Vector2 scale = new Vector2(expand_size.x / size.x, expand_size.y / size.y);
-		Vector2 texX = new Vector2(-0.5f * scale.x, -0.5f * scale.y), texY = new Vector2(0.5f * scale.x, 0.5f * scale.y);
+		Vector2 texMin = new Vector2(-0.5f * scale.x, -0.5f * scale.y), texMax = new Vector2(0.5f * scale.x, 0.5f * scale.y);
 
 		if(_tris == null) {
 			_vpos = new Vector3[6];
@@ -325,19 +325,19 @@ public class RoundRect {
 
 		_vpos[0] = new Vector3(margin.x, margin.y);
 		_vcol[0] = color;
-		_vtex[0] = new Vector2(texX.x, texX.y);
+		_vtex[0] = new Vector2(texMin.x, texMin.y);
 
 		_vpos[1] = new Vector3(margin.x, margin2.y);
 		_vcol[1] = color;
-		_vtex[1] = new Vector2(texX.x, texY.y);
+		_vtex[1] = new Vector2(texMin.x, texMax.y);
 
 		_vpos[2] = new Vector3(margin2.x, margin2.y);
 		_vcol[2] = color;
-		_vtex[2] = new Vector2(texY.x, texY.y);
+		_vtex[2] = new Vector2(texMax.x, texMax.y);
 
 		_vpos[3] = new Vector3(margin2.x, margin.y);
 		_vcol[3] = color;
-		_vtex[3] = new Vector2(texY.x, texX.y);
+		_vtex[3] = new Vector2(texMax.x, texMin.y);
 
 
 		_vpos[4] = total_rect.min;
