@@ -97,8 +97,7 @@ namespace Beldero.Utils {
 			}
 			// UpdateRect writes expand_size and total_rect by reference, and PopulateMesh reads
 			// both. The mesh is rebuilt only when UpdateRect returns true.
-			var expand_size_delta = RoundRect.UpdateRect( _rect.center, _size, mat, color, ref expand_size, ref total_rect, shadowObject );
-			if ( expand_size_delta )
+			if ( RoundRect.UpdateRect( _rect.center, _size, mat, color, ref expand_size, ref total_rect, shadowObject ) )
 				UpdateGeometry();
 		}
 		// draw
