@@ -46,8 +46,7 @@ namespace Beldero.Utils
 
 		public static Matrix4x4 ParentToLocalMatrix(this Transform tfm)
 		{
-			Matrix4x4 local_to_parent = tfm.LocalToParentMatrix();
-			return local_to_parent.inverse;
+			return tfm.LocalToParentMatrix().inverse;
 		}
 
 		public static Matrix4x4 LocalToObjectMatrix(this Transform tfm, Transform other)
@@ -198,18 +197,18 @@ namespace Beldero.Utils
 				{
 					if(all_components)
 					{
-						var ends = _tfm.GetComponents<T>();
-						if(ends == null) { return false; }
-						for (int i = 0; i < ends.Length; i++)
+						var comps = _tfm.GetComponents<T>();
+						if(comps == null) { return false; }
+						for (int i = 0; i < comps.Length; i++)
 						{ 
-							T comp = ends[i];
+							T comp = comps[i];
 							if(comp && action(comp)) { return true; }
 						}
 					}
 					else
 					{
-						var end = _tfm.GetComponent<T>();
-						if(end && action(end)) { return true; }
+						var comp = _tfm.GetComponent<T>();
+						if(comp && action(comp)) { return true; }
 					}
 					return false;
 				}, depth_first);
@@ -257,18 +256,18 @@ namespace Beldero.Utils
 				{
 					if(all_components)
 					{
-						T[] ends = _tfm.GetComponents<T>();
-						if(ends == null) { return; }
-						for (int i = 0; i < ends.Length; i++)
+						T[] comps = _tfm.GetComponents<T>();
+						if(comps == null) { return; }
+						for (int i = 0; i < comps.Length; i++)
 						{ 
-							T comp = ends[i];
+							T comp = comps[i];
 							if(comp) { action(comp); }
 						}
 					}
 					else
 					{
-						T end = _tfm.GetComponent<T>();
-						if(end) { action(end); }
+						T comp = _tfm.GetComponent<T>();
+						if(comp) { action(comp); }
 					}
 				}, depth_first);
 		}
@@ -407,7 +406,7 @@ namespace Beldero.Utils
 				var dst_filter = dst.AddComponent<MeshFilter>();
 				dst_filter.sharedMesh = src_filter.sharedMesh;
 
-				var dst_renderer = dst.AddComponent<MeshRenderer>();
+				dst.AddComponent<MeshRenderer>();
 			}
 
 			var src_r = src.GetComponent<Renderer>();
