@@ -116,11 +116,11 @@ namespace Beldero.Utils {
         /// </summary>
         public static int SoundsCount {
             get {
-                int num = 0;
+                int count = 0;
                 foreach (Group g in groups.Values) {
-                    num += g.SoundsCount;
+                    count += g.SoundsCount;
                 }
-                return num;
+                return count;
             }
         }
 

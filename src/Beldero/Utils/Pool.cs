@@ -17,12 +17,12 @@ namespace Beldero.Utils
 				return _capacity;
 			} }
 			set { lock(_lock) {
-				bool min = (value > 0);
+				bool preallocate = (value > 0);
 				_capacity = Mathf.Abs(value);
 				int delta_capacity = _capacity - this.count;
 				if(delta_capacity > 0) {
 					// Instantly add inactive objects
-					if(min) {
+					if(preallocate) {
 						Preallocate(delta_capacity);
 					}
 				} else if(delta_capacity < 0 && decay <= 0) {
