@@ -30,7 +30,7 @@ namespace HutongGames.PlayMaker.Actions
 				GameObject parent = parentObject != null ? parentObject.Value : null;
 				for (int n = 0; n < Mathf.Max(1, newObjectCount.Value); n++)
 				{
-					GameObject newObject = (GameObject)Object.Instantiate(original);
+					GameObject newObject = Object.Instantiate(original);
 					if (getSourceObjectName.Value)
 						newObject.name = original.name;
 					if (parent != null)
