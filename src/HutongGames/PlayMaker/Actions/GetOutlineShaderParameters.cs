@@ -58,8 +58,6 @@ namespace HutongGames.PlayMaker.Actions
 			
 			if(t != null)
 			{				
-				Color tColor = new Color();
-				tColor = t.material.color;
 				R.Value = t.material.color.r;
                 G.Value = t.material.color.g;
                 B.Value = t.material.color.b;

@@ -250,8 +250,7 @@ namespace HutongGames.PlayMaker.Actions
 				tempRend = go.GetComponent<MeshRenderer>();
 				if(tempRend != null)
 				{
-					Color tColor = new Color();
-					tColor = tempRend.material.color;
+					Color tColor = tempRend.material.color;
 					
 					if(updateCount == 1)
 					{
@@ -385,8 +384,7 @@ namespace HutongGames.PlayMaker.Actions
 				
 				if(t != null)
 				{
-					Color tColor = new Color();
-					tColor = t.material.color;
+					Color tColor = t.material.color;
 			
 					i += Time.deltaTime;
 					currentI = 1 - i/(appearanceTime.Value * childCount);
