@@ -26,8 +26,8 @@ namespace HutongGames.PlayMaker.Actions
 		[RequiredField]
 		public FsmBool recursive;
 
-		private float i;
-		private float currentI;
+		private float elapsed;
+		private float alpha;
 		private float currentWait;
 		private int childCount;
 		private int updateCount;
@@ -76,8 +76,8 @@ namespace HutongGames.PlayMaker.Actions
 			Action = "Wait";
 			GO = Fsm.GetOwnerDefaultTarget(handControl);
 			
-            i = 0;
-			currentI = 0;
+            elapsed = 0;
+			alpha = 0;
 			
 			
 			thisSceneName = SceneManager.GetActiveScene().name;
@@ -140,12 +140,12 @@ namespace HutongGames.PlayMaker.Actions
 				case "Wait":
 				if(loopWait.Value != 0f)
 				{
-					i += Time.deltaTime;
+					elapsed += Time.deltaTime;
 					
-					if(i >= currentWait)
+					if(elapsed >= currentWait)
 					{
 						Action = "isAnimationPlaying";
-						i = 0;
+						elapsed = 0;
 					}
 				}
 				else
@@ -258,18 +258,18 @@ namespace HutongGames.PlayMaker.Actions
 					}
 					else
 					{
-						i += Time.deltaTime;
-						currentI = i / (appearanceTime.Value * childCount);
+						elapsed += Time.deltaTime;
+						alpha = elapsed / (appearanceTime.Value * childCount);
 						
 						if(appearanceTime.Value != 0)
 						{
 							
 							tColor = go.GetComponent<Renderer>().material.color;
-							tColor.a = currentI;
+							tColor.a = alpha;
 							tempRend.material.color = tColor;
 							
-							GO.transform.localScale = startScale + (i / (appearanceTime.Value * childCount)) * (scaleTo.Value - startScale);
-							GO.transform.localEulerAngles = startRotation + (i / (appearanceTime.Value * childCount)) * (rotateTo.Value - startRotation);
+							GO.transform.localScale = startScale + (elapsed / (appearanceTime.Value * childCount)) * (scaleTo.Value - startScale);
+							GO.transform.localEulerAngles = startRotation + (elapsed / (appearanceTime.Value * childCount)) * (rotateTo.Value - startRotation);
 						}
 						
 						if(CloneGO)
@@ -291,10 +291,10 @@ namespace HutongGames.PlayMaker.Actions
 										
 						
 							
-						if(currentI >= 1 || appearanceTime.Value == 0)
+						if(alpha >= 1 || appearanceTime.Value == 0)
 						{
 							Action = "WaitEffect";
-							i = 0;
+							elapsed = 0;
 							tempRend.material.color = new Color(tempRend.material.color.r, tempRend.material.color.g, tempRend.material.color.b, 1f);
 							GO.transform.localScale = scaleTo.Value;
 							GO.transform.localEulerAngles = rotateTo.Value;
@@ -386,15 +386,15 @@ namespace HutongGames.PlayMaker.Actions
 				{
 					Color tColor = t.material.color;
 			
-					i += Time.deltaTime;
-					currentI = 1 - i/(appearanceTime.Value * childCount);
+					elapsed += Time.deltaTime;
+					alpha = 1 - elapsed/(appearanceTime.Value * childCount);
 					
 					tColor = go.GetComponent<Renderer>().material.color;
-					tColor.a = currentI;
+					tColor.a = alpha;
 					t.material.color = tColor;
 					
-					GO.transform.localScale = scaleTo.Value + (i / (appearanceTime.Value * childCount)) * (startScale - scaleTo.Value);
-					GO.transform.localEulerAngles = rotateTo.Value + (i / (appearanceTime.Value * childCount)) * (startRotation - rotateTo.Value);
+					GO.transform.localScale = scaleTo.Value + (elapsed / (appearanceTime.Value * childCount)) * (startScale - scaleTo.Value);
+					GO.transform.localEulerAngles = rotateTo.Value + (elapsed / (appearanceTime.Value * childCount)) * (startRotation - rotateTo.Value);
 					
 					if(CloneGO)
 					{
@@ -414,7 +414,7 @@ namespace HutongGames.PlayMaker.Actions
 						CloneGO.transform.localScale = cloneScale;
 					}
 					
-					if(currentI <= 0)
+					if(alpha <= 0)
 					{
 						t.material.color = new Color(t.material.color.r, t.material.color.g, t.material.color.b, 0f);
 						GO.transform.localScale = startScale;
