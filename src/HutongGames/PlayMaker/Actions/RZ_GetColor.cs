@@ -28,7 +28,7 @@ namespace HutongGames.PlayMaker.Actions
 		
 		public override void OnEnter()
 		{
-			DoSetBackgroundColor();
+			DoGetColor();
 			
 			if (!everyFrame)
 				Finish();
@@ -36,10 +36,10 @@ namespace HutongGames.PlayMaker.Actions
 		
 		public override void OnUpdate()
 		{
-			DoSetBackgroundColor();
+			DoGetColor();
 		}
 		
-		void DoSetBackgroundColor()
+		void DoGetColor()
 		{
 			GameObject tempGO = Fsm.GetOwnerDefaultTarget(gameObject);
 			
