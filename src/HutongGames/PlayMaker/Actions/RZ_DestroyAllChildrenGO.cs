@@ -12,10 +12,10 @@ namespace HutongGames.PlayMaker.Actions
         {
             GameObject ownerDefaultTarget = base.Fsm.GetOwnerDefaultTarget(gameObject);
 
-			int tn = ownerDefaultTarget.transform.childCount;
-			if (tn > 0)
+			int childCount = ownerDefaultTarget.transform.childCount;
+			if (childCount > 0)
 			{
-				for (int i = tn - 1; i >= 0; --i)
+				for (int i = childCount - 1; i >= 0; --i)
 				{
 					Object.Destroy(ownerDefaultTarget.transform.GetChild(i).gameObject);	
 				}

@@ -34,7 +34,7 @@ namespace HutongGames.PlayMaker.Actions
 
 		public override void OnEnter()
 		{
-			i = 0;
+			waitedFrames = 0;
 			store.Value = DoGetChildNum(Fsm.GetOwnerDefaultTarget(gameObject));
 			if(!WaitAnyFrames.Value)
 				Finish();
@@ -68,14 +68,14 @@ namespace HutongGames.PlayMaker.Actions
 			return null;
 		}
 		
-		int i;
+		int waitedFrames;
 		
 		public override void OnUpdate()
 		{
 			if(WaitAnyFrames.Value)
 			{
-				i += 1;
-				if(i == 5)
+				waitedFrames += 1;
+				if(waitedFrames == 5)
 				{
 				store.Value = DoGetChildNum(Fsm.GetOwnerDefaultTarget(gameObject));
 				Finish();

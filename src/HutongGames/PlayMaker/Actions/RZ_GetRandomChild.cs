@@ -12,7 +12,7 @@ namespace HutongGames.PlayMaker.Actions
         
 		public FsmGameObject storeResult;
         
-		List<int> tempInt = new List<int>();
+		List<int> pickedIndexes = new List<int>();
 		GameObject tempGO;
 		
 		int index;
@@ -39,13 +39,13 @@ namespace HutongGames.PlayMaker.Actions
 			}
 			if(noRepeat.Value)
 			{
-				if(tempInt.Count >= go.transform.childCount)
-					tempInt.Clear();
+				if(pickedIndexes.Count >= go.transform.childCount)
+					pickedIndexes.Clear();
 				do
 				{
 					index = UnityEngine.Random.Range(0, go.transform.childCount);
 					tempGO = go.transform.GetChild(index).gameObject;
-				} while(tempInt.Contains(index));
+				} while(pickedIndexes.Contains(index));
 				
 				storeResult.Value = tempGO; 
 			}
@@ -55,7 +55,7 @@ namespace HutongGames.PlayMaker.Actions
 			}
 			
 			
-			tempInt.Add(index);
+			pickedIndexes.Add(index);
 		}
 	}
 }

@@ -13,9 +13,9 @@ namespace HutongGames.PlayMaker.Actions
 		
 		public FsmBool noRepeat;
 		
-		int index = 0;
+		int tries = 0;
         
-		List<string> temp = new List<string>();
+		List<string> pickedNames = new List<string>();
 
 		public override void OnEnter()
 		{
@@ -24,16 +24,16 @@ namespace HutongGames.PlayMaker.Actions
 				do
 				{
 					resultMaterial.Value = materials[UnityEngine.Random.Range(0, materials.Length)].Value;
-					index += 1;
-				} while((temp.Contains(resultMaterial.Value.name)) && (index < 500));
+					tries += 1;
+				} while((pickedNames.Contains(resultMaterial.Value.name)) && (tries < 500));
 			}
 			else
 			{
 				resultMaterial.Value = materials[UnityEngine.Random.Range(0, materials.Length)].Value;
 			}
 			
-			temp.Add(resultMaterial.Value.name);
-			index = 0;
+			pickedNames.Add(resultMaterial.Value.name);
+			tries = 0;
 			Finish();
 		}
 	}
