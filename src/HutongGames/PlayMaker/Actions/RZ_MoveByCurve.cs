@@ -28,12 +28,12 @@ public class RZ_MoveByCurve : FsmStateAction
         once = true;
         go = Fsm.GetOwnerDefaultTarget(gameObject);
         Vector3 MyPos = go.transform.position;
-        Vector3 PlayerPos = TargetPosition.Value;
+        Vector3 TargetPos = TargetPosition.Value;
         x1 = MyPos.x;
-        x2 = PlayerPos.x;
+        x2 = TargetPos.x;
 
         y1 = MyPos.y;
-        y2 = PlayerPos.y;
+        y2 = TargetPos.y;
         z = MyPos.z;
 
         ym = (Mathf.Max(y1, y2)) + Height.Value;
